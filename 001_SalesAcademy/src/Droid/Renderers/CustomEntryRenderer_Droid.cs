@@ -1,0 +1,25 @@
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Util;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace SalesAcademy.Droid.Renderers
+{
+    public class CustomEntryRenderer_Droid : EntryRenderer
+    {
+        public CustomEntryRenderer_Droid(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<global::Xamarin.Forms.Entry> e)
+        {
+            base.OnElementChanged(e);
+
+            // A transparent background removes the native underline. Control can be null, so the
+            // call is guarded.
+            Control?.SetBackgroundColor(Android.Graphics.Color.Transparent);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace SalesAcademy
+{
+	public class MainContentPage : ContentPage
+	{
+		public MainContentPage()
+		{
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+using Android.App;
+using Android.Webkit;
+using Java.Net;
+using SalesAcademy.Models.SalesAcademy;
+
+namespace SalesAcademy.Services
+{
+    public class DownloadEventArgs : EventArgs
+    {
+        public bool FileSaved;
+        public string FilePath { get; set; }
+
+        public DownloadEventArgs(bool fileSaved, string filePath)
+        {
+            FileSaved = fileSaved;
+            FilePath = filePath;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SalesAcademy.Localize
+{
+    public class TranslateAssemblyType
+    {
+        public TranslateAssemblyType()
+        {
+        }
+    }
+}
