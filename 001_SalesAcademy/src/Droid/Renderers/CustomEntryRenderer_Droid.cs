@@ -5,6 +5,8 @@ using Android.Util;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(global::Xamarin.Forms.Entry), typeof(SalesAcademy.Droid.Renderers.CustomEntryRenderer_Droid))]
+
 namespace SalesAcademy.Droid.Renderers
 {
     public class CustomEntryRenderer_Droid : EntryRenderer

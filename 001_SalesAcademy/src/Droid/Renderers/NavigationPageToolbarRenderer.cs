@@ -8,6 +8,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android.AppCompat;
 using AndroidX.AppCompat.Widget;
 
+[assembly: ExportRenderer(typeof(global::Xamarin.Forms.NavigationPage), typeof(SalesAcademy.Droid.Renderers.NavigationPageToolbarRenderer))]
+
 namespace SalesAcademy.Droid.Renderers
 {
     public class NavigationPageToolbarRenderer : NavigationPageRenderer
