@@ -150,9 +150,9 @@ namespace SalesAcademy
                         byte[] content = new byte[stream.Length];
                         await stream.ReadAsync(content, 0, (int)stream.Length);
 
-                        if (await SalesAcademyService.UploadPictureProfile(content))
+                        if (await _salesAcademyService.UploadPictureProfile(content))
                         {
-                            Settings.UserProfile = await SalesAcademyService.GetUserInformation();
+                            Settings.UserProfile = await _salesAcademyService.GetUserInformation();
 
                             OnPropertyChanged(nameof(Image));
                         }
@@ -166,9 +166,9 @@ namespace SalesAcademy
                         byte[] content = new byte[stream.Length];
                         await stream.ReadAsync(content, 0, (int)stream.Length);
 
-                        if (await SalesAcademyService.UploadPictureProfile(content))
+                        if (await _salesAcademyService.UploadPictureProfile(content))
                         {
-                            Settings.UserProfile = await SalesAcademyService.GetUserInformation();
+                            Settings.UserProfile = await _salesAcademyService.GetUserInformation();
 
                             OnPropertyChanged(nameof(Image));
                         }

@@ -3,7 +3,6 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using Java.Net;
 using SalesAcademy.Models;
 using SalesAcademy.Localize.Resx;
 using System.Net.Http;
@@ -18,13 +17,13 @@ namespace SalesAcademy
 {
     public class SalesAcademyService : ISalesAcademyService
     {
-        private static string _apiServer = "https://backoffice.example";
+        private static string _apiServer => Settings.ServerUrl;
 
         public string FrontendUrl
         {
             get
             {
-                return "https://frontend.example";
+                return Settings.FrontendUrl;
             }
         }
         public static string _courseKey
@@ -306,7 +305,7 @@ namespace SalesAcademy
 
             SalesCourseThemeConfiguration salesCourseThemeConfiguration = await FetchThemeConfiguration(courseAssetsUrl, _courseKey);
 
-            return salesCourseThemeConfiguration ?? defaultSalesCourseThemeConfiguration;
+            return salesCourseThemeConfiguration?.Merge(defaultSalesCourseThemeConfiguration) ?? defaultSalesCourseThemeConfiguration;
         }
 
         private async Task<SalesCourseThemeConfiguration> FetchThemeConfiguration(string courseAssetsUrl, string pathSubFolder)

@@ -24,6 +24,8 @@ namespace SalesAcademy
         private static readonly long ChecksumDefault = default(long);
 
         private const string LastUpdatedKey = "lastupdatedkey";
+        private const string ServerUrlKey = "serverurl";
+        private const string FrontendUrlKey = "frontendurl";
 
         private static SalesCourse _salesCourse;
         private static SalesUser _userData;
@@ -117,6 +119,18 @@ namespace SalesAcademy
             {
                 AppSettings.AddOrUpdateValue(LastUpdatedKey, value);
             }
+        }
+
+        public static string ServerUrl
+        {
+            get { return AppSettings.GetValueOrDefault(ServerUrlKey, "https://backoffice.example"); }
+            set { AppSettings.AddOrUpdateValue(ServerUrlKey, value); }
+        }
+
+        public static string FrontendUrl
+        {
+            get { return AppSettings.GetValueOrDefault(FrontendUrlKey, "https://frontend.example"); }
+            set { AppSettings.AddOrUpdateValue(FrontendUrlKey, value); }
         }
 
         public static List<MenuEntry> MenuEntries

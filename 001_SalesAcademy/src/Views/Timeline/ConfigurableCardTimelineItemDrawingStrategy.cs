@@ -6,7 +6,6 @@
  * switches to the small font. The title colour follows the session state through theme colours.
  */
 using SalesAcademy.Models.SalesAcademy;
-using Settings.SalesCourse;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -19,6 +18,7 @@ namespace SalesAcademy.Views.Timeline
         /// </summary>
         private const double CONTAINER_DEFAULT_WIDTH_REQUEST = 360;
         private const double CONTAINER_MINIMUM_LATERAL_SPACING = 40;
+        private static Models.SalesAcademy.ThemeConfiguration.SalesCourseThemeConfiguration ThemeConfiguration => Settings.SalesCourse.ThemeConfiguration;
 
         public ConfigurableCardTimelineItemDrawingStrategy(SalesCourseTimelineConfiguration salesCourseTimelineConfiguration, ISalesAcademyService salesAcademyService, double height, double width) : base(salesCourseTimelineConfiguration, salesAcademyService, height, width)
         {
