@@ -54,9 +54,9 @@ namespace SalesAcademy
         {
             var sessionTry = sender as SalesSessionTry;
             var entry = new MenuEntryViewModel(
-                    new MenuEntry(description: sessionTry.Description, 
+                    new MenuEntry(text: sessionTry.Description, 
                         type: "webview", 
-                        url: this.SalesAcademyService.FrontendUrl + "/challenge/gioca/" + sessionTry.SessionTryID)
+                        path: this.SalesAcademyService.FrontendUrl + "/challenge/gioca/" + sessionTry.SessionTryID)
                 );
             await Navigation.PushAsync(new WebPage(entry));
         }

@@ -14,6 +14,7 @@ namespace SalesAcademy
     public class SettingsViewModel : BaseViewModel
     {
         IProgressDialog progress;
+        ISalesAcademyService SalesAcademyService => DependencyService.Get<ISalesAcademyService>();
         public SettingsViewModel()
         {
             Title = "Settings";
