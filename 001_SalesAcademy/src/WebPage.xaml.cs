@@ -1,27 +1,16 @@
 using System;
 using System.Text;
 using System.IO;
-using Plugin.CurrentActivity;
 using Acr.UserDialogs;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using Newtonsoft.Json;
-using Android;
-using Android.App;
-using Android.Content;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using Xamarin.Forms;
 using SalesAcademy.Models;
 using Plugin.AudioRecorder;
 using Rg.Plugins.Popup.Extensions;
-using Java.Net;
-using Android.Net;
-using XLabs;
 using SalesAcademy.Models.SalesAcademy;
 using Plugin.Connectivity;
-using LabelHtml.Forms.Plugin.Abstractions;
 
 namespace SalesAcademy
 {

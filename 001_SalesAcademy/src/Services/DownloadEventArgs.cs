@@ -1,7 +1,4 @@
 using System;
-using Android.App;
-using Android.Webkit;
-using Java.Net;
 using SalesAcademy.Models.SalesAcademy;
 
 namespace SalesAcademy.Services
