@@ -155,7 +155,7 @@ namespace SalesAcademy.Backend
             });
 
             // Frontend: web pages opened by the web view (token and course key in the query).
-            app.MapGet("/pages/{name}", (HttpContext c, string name) =>
+            IResult FrontendPage(HttpContext c, string name)
             {
                 lock (s.Data)
                 {
@@ -167,7 +167,10 @@ namespace SalesAcademy.Backend
                     var who = user == null ? "" : $"<p class=\"user\">{Enc(user["Name"] + " " + user["Surname"])}</p>";
                     return Page((string)page["title"], who + ((string)page["body"]).Replace("{token}", WebUtility.UrlEncode(c.Request.Query["token"].ToString())));
                 }
-            });
+            }
+            app.MapGet("/pages/{name}", FrontendPage);
+            app.MapGet("/register", (HttpContext c) => FrontendPage(c, "register"));
+            app.MapGet("/reset-password", (HttpContext c) => FrontendPage(c, "reset-password"));
 
             app.MapGet("/challenge/gioca/{sessionTryId}", (HttpContext c, string sessionTryId) =>
             {

@@ -71,7 +71,7 @@ namespace SalesAcademy.Host
                     sheet.SetResult(choice);
                 });
                 if (serverUrl != null)
-                    SalesAcademy.Settings.ServerUrl = serverUrl;
+                    SalesAcademy.Settings.ServerUrl = SalesAcademy.Settings.FrontendUrl = serverUrl;
                 app = new App();
                 Application.Current = app;
                 app.SendStart();
