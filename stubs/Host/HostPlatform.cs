@@ -296,6 +296,7 @@ namespace SalesAcademy.Host
         {
             var items = Touchable().Where(i => i.Kind != "entry" && i.Text != null).ToList();
             var item = items.FirstOrDefault(i => string.Equals(i.Text.Trim(), text, StringComparison.OrdinalIgnoreCase))
+                ?? items.FirstOrDefault(i => string.Equals((i.Target as Element)?.StyleId, text, StringComparison.OrdinalIgnoreCase))
                 ?? items.FirstOrDefault(i => i.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
             if (item == null)
                 Log("nothing to tap: " + text);
