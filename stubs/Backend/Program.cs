@@ -196,9 +196,9 @@ namespace SalesAcademy.Backend
                 }
             });
 
-            // Documents: "/documents/NAME" and "/documents/NAME.pdf" give the PDF to a valid token,
-            // "/documents/NAME/pdf" is the link that makes the app open its PDF viewer.
-            app.MapGet("/documents/{name}", (HttpContext c, string name) =>
+            // Documents: "/documents/NAME", "/documents/NAME.pdf" and "/documents/NAME/pdf" (the link
+            // that makes the app open its PDF viewer) give the PDF to a valid token.
+            IResult Document(HttpContext c, string name)
             {
                 var file = Path.Combine(s._baseDir, "documents", Path.GetFileNameWithoutExtension(name) + ".pdf");
                 if (!File.Exists(file))
@@ -207,8 +207,9 @@ namespace SalesAcademy.Backend
                     if (s.UserByToken(c.Request.Query["token"]) == null)
                         return Page("Accesso negato", "<p>Sessione scaduta: accedi di nuovo.</p>", 401);
                 return Results.File(file, "application/pdf");
-            });
-            app.MapGet("/documents/{name}/pdf", (string name) => Page(name, "<p>Apertura del documento…</p>"));
+            }
+            app.MapGet("/documents/{name}", Document);
+            app.MapGet("/documents/{name}/pdf", Document);
 
             return app;
         }

@@ -255,10 +255,15 @@ namespace SalesAcademy.Host
                     break;
                 case HybridWebView hybrid:
                     Add("web", hybrid.Uri);
+                    if (HybridWebViewHost.Links.TryGetValue(hybrid, out var links))
+                        items.AddRange(links.Select(l => new Item { Kind = "link", Text = l.Text, Line = $"  link: {l.Text} -> {l.Url}", Target = l.Url }));
                     break;
                 case WebView web:
                     Add("web", web.Source is UrlWebViewSource url ? url.Url
                         : web.Source is HtmlWebViewSource html ? $"{html.BaseUrl} html \"{PlainText(html.Html)}\"" : "(none)");
+                    break;
+                case Syncfusion.SfPdfViewer.XForms.SfPdfViewer pdf:
+                    Add("pdf", pdf.DocumentStream == null ? "(none)" : pdf.DocumentStream.CanSeek ? pdf.DocumentStream.Length + " bytes" : "loaded");
                     break;
                 case ListView list:
                     int index = 0;
@@ -300,6 +305,8 @@ namespace SalesAcademy.Host
                 ?? items.FirstOrDefault(i => i.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
             if (item == null)
                 Log("nothing to tap: " + text);
+            else if (item.Kind == "link")
+                webViews.Navigate(Sections().SelectMany(s => s.Items).Select(i => i.Target).OfType<HybridWebView>().First(), (string)item.Target);
             else if (item.Kind == "item")
                 ((ListView)item.Target).NotifyRowTapped(item.Index, null);
             else if (item.Target is ToolbarItem toolbarItem)

@@ -2,9 +2,13 @@
 // (src/Droid/Renderers): it loads the control's Uri and raises the page events in the client's
 // order, shows the script the app runs in the page, and hands page messages to MessageReceived.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using SalesAcademy.Controls;
 using Xamarin.Forms;
@@ -34,9 +38,14 @@ namespace SalesAcademy.Host
             Load(view);
         }
 
-        void Load(HybridWebView view)
+        void Load(HybridWebView view) => Navigate(view, view.Uri);
+
+        /// <summary>The links of the page that each web view shows (text, absolute URL).</summary>
+        public static readonly ConditionalWeakTable<HybridWebView, List<(string Text, string Url)>> Links = new ConditionalWeakTable<HybridWebView, List<(string Text, string Url)>>();
+
+        /// <summary>The web view loads url, as on a new Uri or when the user follows a link in the page.</summary>
+        public void Navigate(HybridWebView view, string url)
         {
-            var url = view.Uri;
             if (url == null)
                 return;
             Device.BeginInvokeOnMainThread(async () =>
@@ -44,7 +53,7 @@ namespace SalesAcademy.Host
                 // OnPageStarted
                 view.OnLoading(this, EventArgs.Empty);
                 view.OnNavigating(url);
-                if (!await Fetch(url))
+                if (!await Fetch(url, view))
                 {
                     // OnReceivedError
                     log("page error: " + url);
@@ -57,7 +66,7 @@ namespace SalesAcademy.Host
             });
         }
 
-        static async Task<bool> Fetch(string url)
+        static async Task<bool> Fetch(string url, HybridWebView view)
         {
             if (!Uri.TryCreate(url, UriKind.Absolute, out var uri))
                 return false;
@@ -67,8 +76,13 @@ namespace SalesAcademy.Host
                 return File.Exists(uri.LocalPath);
             try
             {
-                using (await http.GetAsync(uri, HttpCompletionOption.ResponseHeadersRead))
+                using (var response = await http.GetAsync(uri))
+                {
+                    if (response.IsSuccessStatusCode && response.Content.Headers.ContentType?.MediaType == "text/html")
+                        Links.AddOrUpdate(view, Regex.Matches(await response.Content.ReadAsStringAsync(), "<a [^>]*href=\"([^\"]*)\"[^>]*>(.*?)</a>", RegexOptions.Singleline)
+                            .Select(m => (Regex.Replace(m.Groups[2].Value, "<[^>]+>", "").Trim(), new Uri(uri, WebUtility.HtmlDecode(m.Groups[1].Value)).ToString())).ToList());
                     return true;
+                }
             }
             catch (Exception)
             {
