@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using SalesAcademy.Backend;
+using SalesAcademy.Host;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SalesAcademy.Tests
+{
+    /// <summary>The backend on a free loopback port and the app started on the host, pointed at it.</summary>
+    public class AppFixture : IDisposable
+    {
+        public HostPlatform Host { get; }
+        public string ServerUrl { get; }
+        public string DataDir { get; } = Path.Combine(Path.GetTempPath(), "salesacademy-tests-" + Guid.NewGuid().ToString("N"));
+        readonly Microsoft.AspNetCore.Builder.WebApplication backend;
+
+        public AppFixture()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ServerUrl = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            backend = BackendServer.Start(ServerUrl, Path.Combine(DataDir, "backend")).GetAwaiter().GetResult();
+            Host = HostPlatform.Start(Path.Combine(DataDir, "app"), ServerUrl);
+            Host.SettleMilliseconds = 300;
+        }
+
+        public string Run(params string[] commands)
+        {
+            string screen = "";
+            foreach (var command in commands)
+                screen = Host.Run(command);
+            return screen;
+        }
+
+        public void Dispose() => backend.StopAsync().GetAwaiter().GetResult();
+    }
+
+    [CollectionDefinition("app")]
+    public class AppCollection : ICollectionFixture<AppFixture> { }
+}
