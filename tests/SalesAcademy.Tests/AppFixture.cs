@@ -37,6 +37,15 @@ namespace SalesAcademy.Tests
             return screen;
         }
 
+        /// <summary>Shows the screen until it holds text, for at most the given seconds.</summary>
+        public string WaitFor(string text, int seconds = 20)
+        {
+            var screen = Host.Run("show");
+            for (int i = 0; i < seconds * 2 && !screen.Contains(text); i++)
+                screen = Host.Run("wait 0.5");
+            return screen;
+        }
+
         public void Dispose() => backend.StopAsync().GetAwaiter().GetResult();
     }
 

@@ -15,27 +15,29 @@ namespace SalesAcademy.Tests
         [Fact]
         public void A_Start_login_and_game_profile_reach_the_main_page()
         {
-            var screen = app.Run("wait 12");
-            Assert.Contains("[page] IntroPage", screen);
-            Assert.Contains("[page] LoginPage", app.Run("tap Inizia"));
+            Assert.Contains("[page] IntroPage", app.Run("show"));
+            Assert.Contains("button: Inizia", app.WaitFor("button: Inizia"));
+            app.Run("tap Inizia");
+            Assert.Contains("[page] LoginPage", app.WaitFor("[page] LoginPage"));
 
-            screen = app.Run("tap Inizia");
+            var screen = app.Run("tap Inizia");
             Assert.Contains("[popup] CustomAlert", screen);
             Assert.Contains("inserire l'indirizzo email", screen);
             app.Run("tap OK", "type emailEntry demo@salesacademy.local", "type passwordEntry wrong");
-            screen = app.Run("tap Inizia", "wait 1", "show");
-            Assert.Contains("401", screen);
+            app.Run("tap Inizia");
+            Assert.Contains("401", app.WaitFor("401"));
             Assert.Null(Settings.AuthResult);
 
             app.Run("tap OK", "type passwordEntry demo");
-            screen = app.Run("tap Inizia", "wait 2", "show");
-            Assert.Contains("[page] GameProfilePage", screen);
+            app.Run("tap Inizia");
+            Assert.Contains("[page] GameProfilePage", app.WaitFor("[page] GameProfilePage"));
             Assert.NotNull(Settings.AuthResult?.AccessToken);
 
             screen = app.Run("tap Aggiorna Profilo", "wait 1", "show");
             Assert.Contains("[popup] CustomAlert", screen);
             app.Run("tap OK", "type nicknameEntry Mario", "tap stream#2");
-            screen = app.Run("tap Aggiorna Profilo", "wait 2", "show");
+            app.Run("tap Aggiorna Profilo");
+            screen = app.WaitFor("[page] HomePage");
             Assert.Contains("[page] HomePage", screen);
             Assert.Contains("label: PERCORSO", screen);
             Assert.Contains("button: Area personale", screen);
@@ -61,8 +63,8 @@ namespace SalesAcademy.Tests
             app.Run("tap PERCORSO", "wait 1", "tap Gara 1", "wait 1");
             var screen = app.Run("js {\"action\":\"audio\",\"data\":null,\"callback\":\"answerUploaded\"}");
             Assert.Contains("[popup] AudioControlPopup", screen);
-            screen = app.Run("tap Record", "wait 1", "tap StopRecordButton", "tap Upload", "wait 2", "show");
-            Assert.Contains("answerUploaded({\"Src\":\"" + app.ServerUrl + "/shared/demo/uploads/", screen);
+            app.Run("tap Record", "wait 1", "tap StopRecordButton", "tap Upload");
+            Assert.Contains("answerUploaded({\"Src\":\"" + app.ServerUrl + "/shared/demo/uploads/", app.WaitFor("answerUploaded"));
             Assert.Single(Directory.GetFiles(Path.Combine(app.DataDir, "backend", "files", "shared", "demo", "uploads"), "*.wav"));
             app.Run("tap Close");
         }
@@ -88,7 +90,9 @@ namespace SalesAcademy.Tests
             screen = app.Run("tap Impostazioni", "wait 1", "show");
             Assert.Contains("[page] SettingsPage", screen);
             Assert.Contains("Versionev1.0.0", screen);
-            screen = app.Run("tap Esci", "wait 13", "tap Inizia");
+            app.Run("tap Esci");
+            app.WaitFor("button: Inizia");
+            screen = app.Run("tap Inizia");
             Assert.Contains("[page] LoginPage", screen);
             Assert.Null(Settings.AuthResult);
         }

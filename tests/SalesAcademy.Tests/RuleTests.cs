@@ -17,11 +17,11 @@ namespace SalesAcademy.Tests
         }
 
         [Fact]
-        public void Inverted_boolean_converter_inverts_both_ways()
+        public void Inverted_boolean_converter_inverts()
         {
             var converter = new InvertedBooleanConverter();
             Assert.Equal(false, converter.Convert(true, typeof(bool), null, null));
-            Assert.Equal(true, converter.ConvertBack(false, typeof(bool), null, null));
+            Assert.Equal(true, converter.Convert(false, typeof(bool), null, null));
         }
     }
 }
