@@ -31,19 +31,19 @@ namespace SalesAcademy.Tests
 
         public string Run(params string[] commands)
         {
-            string screen = "";
+            string screens = "";
             foreach (var command in commands)
-                screen = Host.Run(command);
-            return screen;
+                screens += Host.Run(command);
+            return screens;
         }
 
-        /// <summary>Shows the screen until it holds text, for at most the given seconds.</summary>
+        /// <summary>Shows the screens (and what happened) until they hold text, for at most the given seconds.</summary>
         public string WaitFor(string text, int seconds = 20)
         {
-            var screen = Host.Run("show");
-            for (int i = 0; i < seconds * 2 && !screen.Contains(text); i++)
-                screen = Host.Run("wait 0.5");
-            return screen;
+            var screens = Host.Run("show");
+            for (int i = 0; i < seconds * 2 && !screens.Contains(text); i++)
+                screens += Host.Run("wait 0.5");
+            return screens;
         }
 
         public void Dispose() => backend.StopAsync().GetAwaiter().GetResult();

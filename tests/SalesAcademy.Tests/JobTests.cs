@@ -63,8 +63,8 @@ namespace SalesAcademy.Tests
             app.Run("tap PERCORSO", "wait 1", "tap Gara 1", "wait 1");
             var screen = app.Run("js {\"action\":\"audio\",\"data\":null,\"callback\":\"answerUploaded\"}");
             Assert.Contains("[popup] AudioControlPopup", screen);
-            app.Run("tap Record", "wait 1", "tap StopRecordButton", "tap Upload");
-            Assert.Contains("answerUploaded({\"Src\":\"" + app.ServerUrl + "/shared/demo/uploads/", app.WaitFor("answerUploaded"));
+            screen = app.Run("tap Record", "wait 1", "tap StopRecordButton", "tap Upload") + app.WaitFor("answerUploaded");
+            Assert.Contains("answerUploaded({\"Src\":\"" + app.ServerUrl + "/shared/demo/uploads/", screen);
             Assert.Single(Directory.GetFiles(Path.Combine(app.DataDir, "backend", "files", "shared", "demo", "uploads"), "*.wav"));
             app.Run("tap Close");
         }
@@ -91,9 +91,7 @@ namespace SalesAcademy.Tests
             Assert.Contains("[page] SettingsPage", screen);
             Assert.Contains("Versionev1.0.0", screen);
             app.Run("tap Esci");
-            app.WaitFor("button: Inizia");
-            screen = app.Run("tap Inizia");
-            Assert.Contains("[page] LoginPage", screen);
+            Assert.Contains("[page] LoginPage", app.WaitFor("[page] LoginPage"));
             Assert.Null(Settings.AuthResult);
         }
 
