@@ -74,6 +74,8 @@ namespace SalesAcademy.Host
                     SalesAcademy.Settings.ServerUrl = SalesAcademy.Settings.FrontendUrl = serverUrl;
                 app = new App();
                 Application.Current = app;
+                // MyFirebaseMessagingService.OnNewToken's part: the device's push token, kept under "FCM".
+                app.Properties["FCM"] = "host-" + Guid.NewGuid().ToString("N");
                 app.SendStart();
             });
         }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using SalesAcademy.Backend;
 using SalesAcademy.Host;
 using Xunit;
@@ -15,6 +16,8 @@ namespace SalesAcademy.Tests
     {
         public HostPlatform Host { get; }
         public string ServerUrl { get; }
+        public BackendServer Backend => (BackendServer)backend.Services.GetService(typeof(BackendServer));
+        public JsonNode User => Backend.Data["users"][0];
         public string DataDir { get; } = Path.Combine(Path.GetTempPath(), "salesacademy-tests-" + Guid.NewGuid().ToString("N"));
         readonly Microsoft.AspNetCore.Builder.WebApplication backend;
 
@@ -25,8 +28,23 @@ namespace SalesAcademy.Tests
             ServerUrl = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             backend = BackendServer.Start(ServerUrl, Path.Combine(DataDir, "backend")).GetAwaiter().GetResult();
+            // The camera and gallery: one picture and one video.
+            Plugin.Media.CrossMedia.MediaFolder = Directory.CreateDirectory(Path.Combine(DataDir, "media")).FullName;
+            File.WriteAllBytes(Path.Combine(Plugin.Media.CrossMedia.MediaFolder, "photo.png"), Convert.FromBase64String(PngBase64));
+            File.WriteAllBytes(Path.Combine(Plugin.Media.CrossMedia.MediaFolder, "clip.mp4"), new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 });
             Host = HostPlatform.Start(Path.Combine(DataDir, "app"), ServerUrl);
             Host.SettleMilliseconds = 300;
+        }
+
+        public const string PngBase64 = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==";
+
+        /// <summary>Shows the screens until the condition holds, for at most the given seconds.</summary>
+        public string WaitUntil(Func<bool> condition, int seconds = 20)
+        {
+            var screens = "";
+            for (int i = 0; i < seconds * 2 && !condition(); i++)
+                screens += Host.Run("wait 0.5");
+            return screens;
         }
 
         public string Run(params string[] commands)

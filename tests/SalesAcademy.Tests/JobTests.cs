@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using SalesAcademy.Controls;
+using Xamarin.Forms;
 using Xunit;
 
 namespace SalesAcademy.Tests
@@ -44,6 +46,8 @@ namespace SalesAcademy.Tests
             var state = File.ReadAllText(Path.Combine(app.DataDir, "backend", "state.json"));
             Assert.Contains("\"Nickname\": \"Mario\"", state);
             Assert.Contains("\"Avatar\": \"2\"", state);
+            Assert.True(Com.OneSignal.OneSignal.Current.Subscribed);
+            Assert.Contains((string)Application.Current.Properties["FCM"], state);
         }
 
         [Fact]
@@ -70,7 +74,7 @@ namespace SalesAcademy.Tests
         }
 
         [Fact]
-        public void D_A_webview_entry_opens_its_page_and_a_pdf_link_the_viewer()
+        public void D_A_webview_entry_opens_its_page_a_pdf_link_the_viewer_and_a_pdf_file_the_browser()
         {
             var screen = app.Run("tap NOTIZIE", "wait 1", "show");
             Assert.Contains("[page] WebPage: Notizie", screen);
@@ -79,28 +83,124 @@ namespace SalesAcademy.Tests
             Assert.Contains("[page] PdfViewerPage", screen);
             Assert.Contains("pdf: 588 bytes", screen);
             app.Run("back");
+            screen = app.Run("tap Scarica la guida", "wait 1", "show");
+            Assert.Contains("open uri: " + app.ServerUrl + "/documents/guide.pdf?token=" + Settings.AuthResult.AccessToken, Lines(screen));
+            Assert.Contains("[page] WebPage: Notizie", screen);
         }
 
         [Fact]
-        public void E_Container_opens_profile_and_settings_and_logout_returns_to_login()
+        public void E_WebPage_hands_documents_to_the_browser_by_suffix_and_stays_on_the_last_page()
         {
-            var screen = app.Run("tap Area personale", "tap Profilo", "wait 1", "show");
-            Assert.Contains("[page] ProfilePage", screen);
-            Assert.Contains("label: Demo Utente", screen);
-            screen = app.Run("tap Impostazioni", "wait 1", "show");
+            app.Run("tap NOTIZIE", "wait 1");
+            var screen = Navigate(app.ServerUrl + "/pages/help");
+            Assert.DoesNotContain(Lines(screen), l => l.StartsWith("open uri:"));
+            screen = Navigate(app.ServerUrl + "/documents/guide/doc");
+            Assert.Contains("open uri: " + app.ServerUrl + "/documents/guide", Lines(screen));
+            Assert.Contains("web: " + app.ServerUrl + "/pages/help", screen);
+            screen = Navigate(app.ServerUrl + "/documents/guide/docx");
+            Assert.Contains("open uri: " + app.ServerUrl + "/documents/guide", Lines(screen));
+        }
+
+        [Fact]
+        public void F_A_video_answer_needs_the_camera_and_is_uploaded_and_offline_shows_the_notice()
+        {
+            var message = "js {\"action\":\"video\",\"data\":null,\"callback\":\"videoUploaded\"}";
+            app.Run("tap NOTIZIE", "wait 1");
+            Plugin.Permissions.CrossPermissions.Status = Plugin.Permissions.Abstractions.PermissionStatus.Denied;
+            var screen = app.Run(message);
+            Plugin.Permissions.CrossPermissions.Status = Plugin.Permissions.Abstractions.PermissionStatus.Granted;
+            Assert.Contains("alert: Attenzione: Occorre concedere l'accesso alla camera", screen);
+            Assert.DoesNotContain("[popup] VideoControlPopup", screen);
+
+            Assert.Contains("[popup] VideoControlPopup", app.Run(message));
+            screen = app.Run("tap Scegli video") + app.WaitFor("videoUploaded");
+            Assert.Contains("videoUploaded({\"Src\":\"" + app.ServerUrl + "/shared/demo/uploads/", screen);
+            Assert.DoesNotContain("[popup] VideoControlPopup", app.Run("show"));
+
+            Plugin.Connectivity.CrossConnectivity.Offline = true;
+            try
+            {
+                screen = app.Run("tap PERCORSO", "wait 1", "tap NOTIZIE", "wait 1", "show");
+                Assert.Contains("Per visualizzare questo elemento", screen);
+                Assert.DoesNotContain("web: ", screen);
+            }
+            finally { Plugin.Connectivity.CrossConnectivity.Offline = false; }
+        }
+
+        [Fact]
+        public void G_Settings_update_reloads_the_user_and_resume_recaches_a_changed_course()
+        {
+            app.User["Name"] = "Maria";
+            var screen = app.Run("tap Area personale", "tap Impostazioni", "wait 1", "show");
             Assert.Contains("[page] SettingsPage", screen);
             Assert.Contains("Versionev1.0.0", screen);
-            app.Run("tap Esci");
+            app.Run("tap Scarica i dati");
+            app.WaitUntil(() => Settings.UserProfile?.Name == "Maria");
+            Assert.Contains("label: Maria Utente", app.Run("tap Profilo", "wait 1", "show"));
+
+            var cache = Path.Combine(app.DataDir, "app", "ImageCache");
+            Assert.False(File.Exists(Path.Combine(cache, "port_gara1_active.png")));
+            app.Backend.Data["courses"][0]["configuration"]["TimelineConfiguration"]["TimelineType"] = "ASSETS";
+            app.Run("sleep", "resume");
+            app.WaitUntil(() => File.Exists(Path.Combine(cache, "port_finale_locked.png")));
+            Assert.True(File.Exists(Path.Combine(cache, "port_gara1_active.png")));
+            Assert.True(File.Exists(Path.Combine(cache, "port_finale_locked.png")));
+        }
+
+        [Fact]
+        public void H_Profile_picture_is_uploaded_and_logout_deletes_the_device_token()
+        {
+            var screen = app.Run("tap Profilo", "wait 1", "tap Cambia foto");
+            Assert.Contains("[popup] SelectImageSourcePopup", screen);
+            app.Run("tap Scegli dalla galleria");
+            app.WaitUntil(() => app.User["Photo"] != null);
+            var photo = ((string)app.User["Photo"]).Substring(2);
+            Assert.Equal(AppFixture.PngBase64, System.Convert.ToBase64String(File.ReadAllBytes(Path.Combine(app.DataDir, "backend", "files", photo))));
+
+            screen = app.Run("tap Esci");
+            Assert.Contains("Vuoi uscire?", screen);
+            app.Run("tap No");
+            Assert.NotNull(Settings.AuthResult);
+            Assert.Single(app.User["DeviceTokens"].AsArray());
+
+            app.Run("tap Esci", "tap Sì");
+            Assert.Contains("[page] LoginPage", app.WaitFor("[page] LoginPage"));
+            Assert.Null(Settings.AuthResult);
+            Assert.Empty(app.User["DeviceTokens"].AsArray());
+            Assert.False(Com.OneSignal.OneSignal.Current.Subscribed);
+        }
+
+        [Fact]
+        public void I_With_a_game_profile_login_opens_the_main_page_and_settings_logout_returns_to_login()
+        {
+            app.Run("type emailEntry demo@salesacademy.local", "type passwordEntry demo", "tap Inizia");
+            Assert.Contains("[page] HomePage", app.WaitFor("[page] HomePage"));
+            app.Run("tap Area personale", "tap Impostazioni", "wait 1", "tap Esci");
             Assert.Contains("[page] LoginPage", app.WaitFor("[page] LoginPage"));
             Assert.Null(Settings.AuthResult);
         }
 
         [Fact]
-        public void F_Register_opens_the_frontend_page_in_the_web_view()
+        public void J_Register_and_reset_password_open_the_frontend_pages_in_the_web_view()
         {
             var screen = app.Run("tap Registrati", "wait 1", "show");
             Assert.Contains("[page] WebPage: Registrati", screen);
             Assert.Contains(app.ServerUrl + "/register?", screen);
+            screen = app.Run("back", "tap Recupera password", "wait 1", "show");
+            Assert.Contains(app.ServerUrl + "/reset-password?", screen);
+        }
+
+        static string[] Lines(string screens) => screens.Split('\n').Select(l => l.Trim().TrimStart('>', ' ')).ToArray();
+
+        /// <summary>The open WebPage's web view goes to url, as when the user follows a link in the page.</summary>
+        string Navigate(string url)
+        {
+            app.Host.Main.Invoke(() =>
+            {
+                var page = ((MasterDetailPage)Application.Current.MainPage).Detail;
+                ((page as NavigationPage)?.CurrentPage ?? page).FindByName<HybridWebView>("wv").Uri = url;
+            });
+            return app.Run("wait 1", "show");
         }
     }
 
