@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using SalesAcademy.Controls;
@@ -51,7 +52,30 @@ namespace SalesAcademy.Tests
         }
 
         [Fact]
-        public void B_Timeline_shows_sessions_to_play_and_played_and_a_session_opens_its_page()
+        public void B_A_restart_keeps_the_login_and_the_course_in_the_settings()
+        {
+            var copy = Path.Combine(app.DataDir, "restart");
+            foreach (var file in Directory.GetFiles(Path.Combine(app.DataDir, "app"), "*", SearchOption.AllDirectories))
+                Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(Path.Combine(app.DataDir, "app"), copy)));
+            foreach (var file in Directory.GetFiles(Path.Combine(app.DataDir, "app"), "*", SearchOption.AllDirectories))
+                File.Copy(file, file.Replace(Path.Combine(app.DataDir, "app"), copy));
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
+            foreach (var arg in new[] { Path.Combine(System.AppContext.BaseDirectory, "SalesAcademy.Host.dll"), "--data", copy })
+                start.ArgumentList.Add(arg);
+            using (var host = Process.Start(start))
+            {
+                host.StandardInput.Write("wait 12\ntap Inizia\nwait 8\nshow\nquit\n");
+                host.StandardInput.Close();
+                var screens = host.StandardOutput.ReadToEnd();
+                host.WaitForExit();
+                Assert.DoesNotContain("[page] LoginPage", screens);
+                Assert.Contains("[page] HomePage", screens);
+                Assert.Contains("label: PERCORSO", screens);
+            }
+        }
+
+        [Fact]
+        public void C_Timeline_shows_sessions_to_play_and_played_and_a_session_opens_its_page()
         {
             var screen = app.Run("tap PERCORSO", "wait 1", "show");
             Assert.Contains("[page] CardTimelinePage", screen);
@@ -62,7 +86,7 @@ namespace SalesAcademy.Tests
         }
 
         [Fact]
-        public void C_An_audio_answer_is_recorded_and_uploaded_back_to_the_page()
+        public void D_An_audio_answer_is_recorded_and_uploaded_back_to_the_page()
         {
             app.Run("tap PERCORSO", "wait 1", "tap Gara 1", "wait 1");
             var screen = app.Run("js {\"action\":\"audio\",\"data\":null,\"callback\":\"answerUploaded\"}");
@@ -74,7 +98,7 @@ namespace SalesAcademy.Tests
         }
 
         [Fact]
-        public void D_A_webview_entry_opens_its_page_a_pdf_link_the_viewer_and_a_pdf_file_the_browser()
+        public void E_A_webview_entry_opens_its_page_a_pdf_link_the_viewer_and_a_pdf_file_the_browser()
         {
             var screen = app.Run("tap NOTIZIE", "wait 1", "show");
             Assert.Contains("[page] WebPage: Notizie", screen);
@@ -89,7 +113,7 @@ namespace SalesAcademy.Tests
         }
 
         [Fact]
-        public void E_WebPage_hands_documents_to_the_browser_by_suffix_and_stays_on_the_last_page()
+        public void F_WebPage_hands_documents_to_the_browser_by_suffix_and_stays_on_the_last_page()
         {
             app.Run("tap NOTIZIE", "wait 1");
             var screen = Navigate(app.ServerUrl + "/pages/help");
@@ -102,7 +126,7 @@ namespace SalesAcademy.Tests
         }
 
         [Fact]
-        public void F_A_video_answer_needs_the_camera_and_is_uploaded_and_offline_shows_the_notice()
+        public void G_A_video_answer_needs_the_camera_and_is_uploaded_and_offline_shows_the_notice()
         {
             var message = "js {\"action\":\"video\",\"data\":null,\"callback\":\"videoUploaded\"}";
             app.Run("tap NOTIZIE", "wait 1");
@@ -128,7 +152,7 @@ namespace SalesAcademy.Tests
         }
 
         [Fact]
-        public void G_Settings_update_reloads_the_user_and_resume_recaches_a_changed_course()
+        public void H_Settings_update_reloads_the_user_and_resume_recaches_a_changed_course()
         {
             app.User["Name"] = "Maria";
             var screen = app.Run("tap Area personale", "tap Impostazioni", "wait 1", "show");
@@ -148,7 +172,7 @@ namespace SalesAcademy.Tests
         }
 
         [Fact]
-        public void H_Profile_picture_is_uploaded_and_logout_deletes_the_device_token()
+        public void I_Profile_picture_is_uploaded_and_logout_deletes_the_device_token()
         {
             var screen = app.Run("tap Profilo", "wait 1", "tap Cambia foto");
             Assert.Contains("[popup] SelectImageSourcePopup", screen);
@@ -161,17 +185,18 @@ namespace SalesAcademy.Tests
             Assert.Contains("Vuoi uscire?", screen);
             app.Run("tap No");
             Assert.NotNull(Settings.AuthResult);
-            Assert.Single(app.User["DeviceTokens"].AsArray());
+            var token = (string)Application.Current.Properties["FCM"];
+            Assert.Contains(token, app.User["DeviceTokens"].AsArray().Select(t => (string)t));
 
             app.Run("tap Esci", "tap Sì");
             Assert.Contains("[page] LoginPage", app.WaitFor("[page] LoginPage"));
             Assert.Null(Settings.AuthResult);
-            Assert.Empty(app.User["DeviceTokens"].AsArray());
+            Assert.DoesNotContain(token, app.User["DeviceTokens"].AsArray().Select(t => (string)t));
             Assert.False(Com.OneSignal.OneSignal.Current.Subscribed);
         }
 
         [Fact]
-        public void I_With_a_game_profile_login_opens_the_main_page_and_settings_logout_returns_to_login()
+        public void J_With_a_game_profile_login_opens_the_main_page_and_settings_logout_returns_to_login()
         {
             app.Run("type emailEntry demo@salesacademy.local", "type passwordEntry demo", "tap Inizia");
             Assert.Contains("[page] HomePage", app.WaitFor("[page] HomePage"));
@@ -181,7 +206,7 @@ namespace SalesAcademy.Tests
         }
 
         [Fact]
-        public void J_Register_and_reset_password_open_the_frontend_pages_in_the_web_view()
+        public void K_Register_and_reset_password_open_the_frontend_pages_in_the_web_view()
         {
             var screen = app.Run("tap Registrati", "wait 1", "show");
             Assert.Contains("[page] WebPage: Registrati", screen);
