@@ -38,15 +38,6 @@ namespace SalesAcademy.Tests
 
         public const string PngBase64 = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==";
 
-        /// <summary>Shows the screens until the condition holds, for at most the given seconds.</summary>
-        public string WaitUntil(Func<bool> condition, int seconds = 20)
-        {
-            var screens = "";
-            for (int i = 0; i < seconds * 2 && !condition(); i++)
-                screens += Host.Run("wait 0.5");
-            return screens;
-        }
-
         public string Run(params string[] commands)
         {
             string screens = "";
@@ -55,14 +46,16 @@ namespace SalesAcademy.Tests
             return screens;
         }
 
-        /// <summary>Shows the screens (and what happened) until they hold text, for at most the given seconds.</summary>
-        public string WaitFor(string text, int seconds = 20)
+        /// <summary>Shows the screens (and what happened) until they, or the app's state, meet the condition, for at most the given seconds.</summary>
+        public string WaitUntil(Func<string, bool> condition, int seconds = 20)
         {
             var screens = Host.Run("show");
-            for (int i = 0; i < seconds * 2 && !screens.Contains(text); i++)
+            for (int i = 0; i < seconds * 2 && !condition(screens); i++)
                 screens += Host.Run("wait 0.5");
             return screens;
         }
+
+        public string WaitFor(string text, int seconds = 20) => WaitUntil(screens => screens.Contains(text), seconds);
 
         public void Dispose() => backend.StopAsync().GetAwaiter().GetResult();
     }

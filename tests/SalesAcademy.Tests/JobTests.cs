@@ -44,7 +44,7 @@ namespace SalesAcademy.Tests
             Assert.Contains("[page] HomePage", screen);
             Assert.Contains("label: PERCORSO", screen);
             Assert.Contains("button: Area personale", screen);
-            var state = File.ReadAllText(Path.Combine(app.DataDir, "backend", "state.json"));
+            var state = File.ReadAllText(Path.Combine(app.Backend.WorkDir, "state.json"));
             Assert.Contains("\"Nickname\": \"Mario\"", state);
             Assert.Contains("\"Avatar\": \"2\"", state);
             Assert.True(Com.OneSignal.OneSignal.Current.Subscribed);
@@ -54,11 +54,14 @@ namespace SalesAcademy.Tests
         [Fact]
         public void B_A_restart_keeps_the_login_and_the_course_in_the_settings()
         {
+            var original = Path.Combine(app.DataDir, "app");
             var copy = Path.Combine(app.DataDir, "restart");
-            foreach (var file in Directory.GetFiles(Path.Combine(app.DataDir, "app"), "*", SearchOption.AllDirectories))
-                Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(Path.Combine(app.DataDir, "app"), copy)));
-            foreach (var file in Directory.GetFiles(Path.Combine(app.DataDir, "app"), "*", SearchOption.AllDirectories))
-                File.Copy(file, file.Replace(Path.Combine(app.DataDir, "app"), copy));
+            foreach (var file in Directory.GetFiles(original, "*", SearchOption.AllDirectories))
+            {
+                var target = file.Replace(original, copy);
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
             var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
             foreach (var arg in new[] { Path.Combine(System.AppContext.BaseDirectory, "SalesAcademy.Host.dll"), "--data", copy })
                 start.ArgumentList.Add(arg);
@@ -93,7 +96,7 @@ namespace SalesAcademy.Tests
             Assert.Contains("[popup] AudioControlPopup", screen);
             screen = app.Run("tap Record", "wait 1", "tap StopRecordButton", "tap Upload") + app.WaitFor("answerUploaded");
             Assert.Contains("answerUploaded({\"Src\":\"" + app.ServerUrl + "/shared/demo/uploads/", screen);
-            Assert.Single(Directory.GetFiles(Path.Combine(app.DataDir, "backend", "files", "shared", "demo", "uploads"), "*.wav"));
+            Assert.Single(Directory.GetFiles(Path.Combine(app.Backend.WorkDir, "files", "shared", "demo", "uploads"), "*.wav"));
             app.Run("tap Close");
         }
 
@@ -159,14 +162,14 @@ namespace SalesAcademy.Tests
             Assert.Contains("[page] SettingsPage", screen);
             Assert.Contains("Versionev1.0.0", screen);
             app.Run("tap Scarica i dati");
-            app.WaitUntil(() => Settings.UserProfile?.Name == "Maria");
+            app.WaitUntil(_ => Settings.UserProfile?.Name == "Maria");
             Assert.Contains("label: Maria Utente", app.Run("tap Profilo", "wait 1", "show"));
 
             var cache = Path.Combine(app.DataDir, "app", "ImageCache");
             Assert.False(File.Exists(Path.Combine(cache, "port_gara1_active.png")));
             app.Backend.Data["courses"][0]["configuration"]["TimelineConfiguration"]["TimelineType"] = "ASSETS";
             app.Run("sleep", "resume");
-            app.WaitUntil(() => File.Exists(Path.Combine(cache, "port_finale_locked.png")));
+            app.WaitUntil(_ => File.Exists(Path.Combine(cache, "port_finale_locked.png")));
             Assert.True(File.Exists(Path.Combine(cache, "port_gara1_active.png")));
             Assert.True(File.Exists(Path.Combine(cache, "port_finale_locked.png")));
         }
@@ -177,9 +180,9 @@ namespace SalesAcademy.Tests
             var screen = app.Run("tap Profilo", "wait 1", "tap Cambia foto");
             Assert.Contains("[popup] SelectImageSourcePopup", screen);
             app.Run("tap Scegli dalla galleria");
-            app.WaitUntil(() => app.User["Photo"] != null);
+            app.WaitUntil(_ => app.User["Photo"] != null);
             var photo = ((string)app.User["Photo"]).Substring(2);
-            Assert.Equal(AppFixture.PngBase64, System.Convert.ToBase64String(File.ReadAllBytes(Path.Combine(app.DataDir, "backend", "files", photo))));
+            Assert.Equal(AppFixture.PngBase64, System.Convert.ToBase64String(File.ReadAllBytes(Path.Combine(app.Backend.WorkDir, "files", photo))));
 
             screen = app.Run("tap Esci");
             Assert.Contains("Vuoi uscire?", screen);
