@@ -74,8 +74,12 @@ namespace SalesAcademy.Host
                     SalesAcademy.Settings.ServerUrl = SalesAcademy.Settings.FrontendUrl = serverUrl;
                 app = new App();
                 Application.Current = app;
-                // MyFirebaseMessagingService.OnNewToken's part: the device's push token, kept under "FCM".
-                app.Properties["FCM"] = "host-" + Guid.NewGuid().ToString("N");
+                // MyFirebaseMessagingService.OnNewToken's part: the device's push token, kept under "FCM",
+                // made once per data folder as one device keeps one token across starts.
+                var tokenFile = System.IO.Path.Combine(dataDir, "fcm-token");
+                if (!System.IO.File.Exists(tokenFile))
+                    System.IO.File.WriteAllText(tokenFile, "host-" + Guid.NewGuid().ToString("N"));
+                app.Properties["FCM"] = System.IO.File.ReadAllText(tokenFile);
                 app.SendStart();
             });
         }
