@@ -211,6 +211,7 @@ namespace SalesAcademy
             catch (Exception)
             {
                 // something went wrong
+                DisposeProgress();
             }
         }
 

@@ -16,9 +16,10 @@ namespace SalesAcademy
     {
         private CardTimelineViewModel _vm;
         private bool _refreshed = false;
-        private bool _onBack = false;
+        private bool _onBack = true;
         private double lastWidth;
         private double lastHeight;
+        private int timelineBuild;
 
         public ISalesAcademyService SalesAcademyService { get { return DependencyService.Get<ISalesAcademyService>(DependencyFetchTarget.GlobalInstance); } }
 
@@ -77,7 +78,7 @@ namespace SalesAcademy
         {
             base.OnSizeAllocated(width, height);
 
-            if (width != lastWidth && height != lastHeight)
+            if (width != lastWidth || height != lastHeight)
             {
                 lastWidth = width;
                 lastHeight = height;
@@ -107,6 +108,7 @@ namespace SalesAcademy
 
         private async Task BuildTimeline()
         {
+            var build = ++timelineBuild;
             _vm.LoadTimelineTextColors();
 
             ResetTimelineItems();
@@ -119,9 +121,9 @@ namespace SalesAcademy
 
                 var sessionTries = new Models.SalesAcademy.SplittedSalesSessionTries(currentSalesSession.SessionTries);
 
-                await DrawSessionsTimeline(timelineItemDrawingStrategy, sessionTries.ToPlaySalesSessionTries, ctrlTimeline);
+                await DrawSessionsTimeline(timelineItemDrawingStrategy, sessionTries.ToPlaySalesSessionTries, ctrlTimeline, build);
 
-                await DrawSessionsTimeline(timelineItemDrawingStrategy, sessionTries.PlayedSalesSessionTries, ctrlTimelinePlayedSessions);
+                await DrawSessionsTimeline(timelineItemDrawingStrategy, sessionTries.PlayedSalesSessionTries, ctrlTimelinePlayedSessions, build);
 
                 _vm.NoSessionsToPlayTextVisible = sessionTries.ToPlaySalesSessionTries.Count.Equals(0);
                 _vm.NoPlayedSessionsAreaVisible = sessionTries.PlayedSalesSessionTries.Count > 0;
@@ -132,7 +134,7 @@ namespace SalesAcademy
             }
         }
 
-        private async Task DrawSessionsTimeline(TimelineItemDrawingStrategy timelineItemDrawingStrategy, List<SalesSessionTry> salesSessionTries, FlexLayout portraitSessionsContainer)
+        private async Task DrawSessionsTimeline(TimelineItemDrawingStrategy timelineItemDrawingStrategy, List<SalesSessionTry> salesSessionTries, FlexLayout portraitSessionsContainer, int build)
         {
             for (int i = 0; i < salesSessionTries.Count; i++)
             {
@@ -142,6 +144,8 @@ namespace SalesAcademy
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    if (build != timelineBuild)
+                        return;
                     portraitSessionsContainer.Children.Add(timelineItem);
 
                     if (!salesSessionTry.State.Equals(SalesSessionTryState.LOCKED))

@@ -54,20 +54,28 @@ namespace SalesAcademy
 
                 await _salesAcademyService.CacheAvatarImages(userAvatars);
 
-                LoadAvatars(userAvatars);
+                await LoadAvatars(userAvatars);
 
             }
             catch (Exception ex)
             {
+                _vm.IsProcessingData = false;
                 MessagingCenter.Send<MessageBroadcaster, string>(MessageBroadcaster.Instance, "error", ex.Message);
             }
         }
 
         private async Task RefreshDeviceToken()
         {
-            var deviceToken = Application.Current.Properties["FCM"];
+            try
+            {
+                var deviceToken = Application.Current.Properties["FCM"];
 
-            await _salesAcademyService.SaveTokenDevice(deviceToken.ToString());
+                await _salesAcademyService.SaveTokenDevice(deviceToken.ToString());
+            }
+            catch (Exception ex)
+            {
+                MessagingCenter.Send<MessageBroadcaster, string>(MessageBroadcaster.Instance, "error", ex.Message);
+            }
         }
 
         public async Task LoadAvatars(List<UserAvatar> userAvatars)

@@ -77,15 +77,22 @@ namespace SalesAcademy
                 return;
             }
 
-            if (await _salesAcademyService.UpdateNickname(_nickname))
+            try
             {
-                if (await _salesAcademyService.UpdateAvatar(_avatar.AvatarId))
+                if (await _salesAcademyService.UpdateNickname(_nickname))
                 {
-                    Settings.UserProfile = await _salesAcademyService.GetUserInformation();
+                    if (await _salesAcademyService.UpdateAvatar(_avatar.AvatarId))
+                    {
+                        Settings.UserProfile = await _salesAcademyService.GetUserInformation();
 
-                    MessagingCenter.Send<MessageBroadcaster>(MessageBroadcaster.Instance, "setmainpage");
-                    return;
+                        MessagingCenter.Send<MessageBroadcaster>(MessageBroadcaster.Instance, "setmainpage");
+                        return;
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                MessagingCenter.Send<MessageBroadcaster, string>(MessageBroadcaster.Instance, "error", ex.Message);
             }
 
             IsProcessingData = false;

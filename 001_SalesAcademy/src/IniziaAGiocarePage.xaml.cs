@@ -12,9 +12,10 @@ namespace SalesAcademy
     {
         private Orientation orientation;
         private bool _refreshed = false;
-        private bool _onBack = false;
+        private bool _onBack = true;
         private double lastWidth;
         private double lastHeight;
+        private int timelineBuild;
 
         TapGestureRecognizer tapGestureRecognizer;
 
@@ -70,7 +71,7 @@ namespace SalesAcademy
         {
             base.OnSizeAllocated(width, height);
 
-            if (width != lastWidth && height != lastHeight)
+            if (width != lastWidth || height != lastHeight)
             {
                 lastWidth = width;
                 lastHeight = height;
@@ -92,6 +93,7 @@ namespace SalesAcademy
 
         private async void BuildTimeline()
         {
+            var build = ++timelineBuild;
             this.grdLandscape.Children.Clear();
             this.grdLandscape.ColumnDefinitions.Clear();
 
@@ -143,6 +145,8 @@ namespace SalesAcademy
                     var column = k;
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        if (build != timelineBuild)
+                            return;
                         var img = new Image { Source = data == null ? null : ImageSource.FromStream(() => { return new System.IO.MemoryStream(data); }) };
 
                         img.BindingContext = sessionTry;

@@ -31,7 +31,7 @@ namespace SalesAcademy
         {
             base.OnAppearing();
             var waitTimeout = Settings.UserProfile != null ? USER_LOGGED_MILLISECONDS_TO_WAIT_BEFORE_BUTTON_APPEARS : MILLISECONDS_TO_WAIT_BEFORE_BUTTON_APPEARS;
-            Device.StartTimer(TimeSpan.FromMilliseconds(waitTimeout), () => _vm.EnterButtonVisible = true);
+            Device.StartTimer(TimeSpan.FromMilliseconds(waitTimeout), () => { _vm.EnterButtonVisible = true; return false; });
         }
     }    
 }

@@ -160,8 +160,10 @@ namespace SalesAcademy
                 }
                 IsBusy = false;
             }
-            catch
+            catch (Exception ex)
             {
+                IsBusy = false;
+                MessagingCenter.Send(MessageBroadcaster.Instance, "error", ex.Message);
             }
             finally
             {

@@ -36,16 +36,16 @@ namespace SalesAcademy
                     if (!Barrel.Current.Exists(hashCode))
                     {
                         var url = string.Concat(_documentUrl, "?token=", Settings.AuthResult.AccessToken);
-                        var client = new HttpClient();
-                        var response = await client.GetAsync(url);
+                        using var client = new HttpClient();
+                        using var response = await client.GetAsync(url);
 
                         if (response.StatusCode == System.Net.HttpStatusCode.Found) //nel caso siamo su Sharepoint
                         {
                             var newResponse = await client.GetAsync(response.Headers.Location.AbsoluteUri);
-                            stream = await newResponse.Content.ReadAsStreamAsync();
+                            stream = await newResponse.EnsureSuccessStatusCode().Content.ReadAsStreamAsync();
                         }
                         else
-                            stream = await response.Content.ReadAsStreamAsync();
+                            stream = await response.EnsureSuccessStatusCode().Content.ReadAsStreamAsync();
 
                         if (stream == null)
                         {

@@ -37,8 +37,8 @@ namespace SalesAcademy
             }
 
             LogoutCommand = new Command(async () => await Logout());
-            UsernameColor = Settings.SalesCourse.ThemeConfiguration.GetPrimaryColor();
-            LogoutButtonColor = Settings.SalesCourse.ThemeConfiguration.GetPrimaryColor();
+            UsernameColor = Settings.SalesCourse?.ThemeConfiguration.GetPrimaryColor() ?? Color.Default;
+            LogoutButtonColor = Settings.SalesCourse?.ThemeConfiguration.GetPrimaryColor() ?? Color.Default;
         }
 
         private async Task Logout()
@@ -128,12 +128,19 @@ namespace SalesAcademy
             set => SetProperty(ref _newImage, value);
         }
 
-        public void Refresh()
+        public async void Refresh()
         {
             OnPropertyChanged("Image");
             OnPropertyChanged("FullName");
 
-            UpdateProfileImage();
+            try
+            {
+                await UpdateProfileImage();
+            }
+            catch (Exception e)
+            {
+                MessagingCenter.Send(MessageBroadcaster.Instance, "error", e.Message);
+            }
         }
 
         public async Task UploadProfilePicture()
@@ -148,13 +155,13 @@ namespace SalesAcademy
                     using (FileStream stream = File.OpenRead(fileName))
                     {
                         byte[] content = new byte[stream.Length];
-                        await stream.ReadAsync(content, 0, (int)stream.Length);
+                        await stream.ReadExactlyAsync(content, 0, (int)stream.Length);
 
                         if (await _salesAcademyService.UploadPictureProfile(content))
                         {
                             Settings.UserProfile = await _salesAcademyService.GetUserInformation();
 
-                            OnPropertyChanged(nameof(Image));
+                            Image = NewImage;
                         }
                     }
                 }
@@ -164,13 +171,13 @@ namespace SalesAcademy
                     using (Stream stream = await (NewImage as StreamImageSource).Stream(cancellationToken.Token))
                     {
                         byte[] content = new byte[stream.Length];
-                        await stream.ReadAsync(content, 0, (int)stream.Length);
+                        await stream.ReadExactlyAsync(content, 0, (int)stream.Length);
 
                         if (await _salesAcademyService.UploadPictureProfile(content))
                         {
                             Settings.UserProfile = await _salesAcademyService.GetUserInformation();
 
-                            OnPropertyChanged(nameof(Image));
+                            Image = NewImage;
                         }
                     }
                 }

@@ -135,9 +135,9 @@ namespace SalesAcademy
                                         await Navigation.PushPopupAsync(audioControlPopup, true);
 
                                     }
-                                    catch(Exception)
+                                    catch(Exception ex)
                                     {
-
+                                        MessagingCenter.Send(MessageBroadcaster.Instance, "error", ex.Message);
                                     }
                                 }
                                 else
@@ -182,9 +182,9 @@ namespace SalesAcademy
                                         // Apro la popup
                                         await Navigation.PushPopupAsync(videoControlPopup, true);
                                     }
-                                    catch (Exception)
+                                    catch (Exception ex)
                                     {
-
+                                        MessagingCenter.Send(MessageBroadcaster.Instance, "error", ex.Message);
                                     }
                                 }
                                 else

@@ -98,6 +98,15 @@ namespace SalesAcademy.Tests
             Assert.Contains("answerUploaded({\"Src\":\"" + app.ServerUrl + "/shared/demo/uploads/", screen);
             Assert.Single(Directory.GetFiles(Path.Combine(app.Backend.WorkDir, "files", "shared", "demo", "uploads"), "*.wav"));
             app.Run("tap Close");
+
+            // An answer already on the server plays, and only a new recording can be uploaded.
+            var answer = screen.Substring(screen.IndexOf("{\"Src\""));
+            app.Run("js {\"action\":\"audio\",\"data\":" + answer.Substring(0, answer.IndexOf('}') + 1) + ",\"callback\":\"answerUploaded\"}");
+            Assert.Contains("button: Upload [disabled]", app.Run("tap Play", "wait 1", "show"));
+            app.Run("tap Close");
+            // An answer without a file opens the recorder.
+            Assert.Contains("[popup] AudioControlPopup", app.Run("js {\"action\":\"audio\",\"data\":{\"ReadOnly\":false},\"callback\":\"answerUploaded\"}"));
+            app.Run("tap Close");
         }
 
         [Fact]
@@ -113,6 +122,15 @@ namespace SalesAcademy.Tests
             screen = app.Run("tap Scarica la guida", "wait 1", "show");
             Assert.Contains("open uri: " + app.ServerUrl + "/documents/guide.pdf?token=" + Settings.AuthResult.AccessToken, Lines(screen));
             Assert.Contains("[page] WebPage: Notizie", screen);
+
+            // A missing document is an error, and is not kept as the document.
+            for (int visit = 0; visit < 2; visit++)
+            {
+                screen = Navigate(app.ServerUrl + "/documents/missing/pdf");
+                Assert.Contains("alert: Errore: ", screen);
+                Assert.Contains("pdf: (none)", screen);
+                app.Run("back");
+            }
         }
 
         [Fact]
@@ -196,6 +214,8 @@ namespace SalesAcademy.Tests
             Assert.Null(Settings.AuthResult);
             Assert.DoesNotContain(token, app.User["DeviceTokens"].AsArray().Select(t => (string)t));
             Assert.False(Com.OneSignal.OneSignal.Current.Subscribed);
+            Assert.Null(Settings.SalesCourse);
+            app.Host.Main.Invoke(() => new ProfilePage());
         }
 
         [Fact]

@@ -39,7 +39,7 @@ namespace SalesAcademy.Controls
         static void RecordedFilePathPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var control = (AudioRecorderControl)bindable;
-            control.audioFilePath = newValue.ToString();
+            control.audioFilePath = newValue?.ToString();
             control.showButton(control.canUploadAnswer ? RecorderStatus.Waiting : RecorderStatus.Uploaded);
         }
 
@@ -52,7 +52,7 @@ namespace SalesAcademy.Controls
 
         public string RecordedFilePath
         {
-            get { return GetValue(RecordedFilePathProperty).ToString(); }
+            get { return GetValue(RecordedFilePathProperty)?.ToString(); }
             set { SetValue(RecordedFilePathProperty, value); }
         }
 
@@ -86,6 +86,11 @@ namespace SalesAcademy.Controls
                 StopRecordingAfterTimeout = true,
                 TotalAudioTimeout = new TimeSpan(0, 0, MAX_AUDIO_LENGHT_IN_SECONDS)
             };
+            this.recorder.AudioInputReceived += (s, args) =>
+            {
+                audioFilePath = this.recorder.FilePath;
+                stopTimer();
+            };
             this.player = new AudioPlayer();
             player.FinishedPlaying += new EventHandler((sender, e) =>
             {
@@ -105,7 +110,7 @@ namespace SalesAcademy.Controls
                     RecordButton.IsEnabled = canUploadAnswer;
                     PlayButton.IsVisible = true;
                     PlayButton.IsEnabled = !string.IsNullOrEmpty(audioFilePath);
-                    UploadButton.IsEnabled = !Uri.IsWellFormedUriString(audioFilePath, UriKind.Absolute) && !string.IsNullOrEmpty(audioFilePath) && canUploadAnswer;
+                    UploadButton.IsEnabled = !Uri.IsWellFormedUriString(audioFilePath, UriKind.Absolute) && !string.IsNullOrEmpty(audioFilePath) && canUploadAnswer && audioFilePath == recorder.FilePath;
                     StopRecordButton.IsVisible = false;
                     StopPlayButton.IsVisible = false;
                     CloseButton.IsEnabled = true;
@@ -114,7 +119,7 @@ namespace SalesAcademy.Controls
                     RecordButton.IsVisible = true;
                     RecordButton.IsEnabled = canUploadAnswer;
                     PlayButton.IsVisible = false;
-                    UploadButton.IsEnabled = canUploadAnswer;
+                    UploadButton.IsEnabled = canUploadAnswer && recorder.FilePath != null && audioFilePath == recorder.FilePath;
                     StopRecordButton.IsVisible = false;
                     StopPlayButton.IsVisible = true;
                     CloseButton.IsEnabled = true;
@@ -145,7 +150,7 @@ namespace SalesAcademy.Controls
                     RecordButton.IsEnabled = canUploadAnswer;
                     PlayButton.IsVisible = true;
                     PlayButton.IsEnabled = !string.IsNullOrEmpty(audioFilePath);
-                    UploadButton.IsEnabled = !string.IsNullOrEmpty(audioFilePath) && canUploadAnswer;
+                    UploadButton.IsEnabled = !string.IsNullOrEmpty(audioFilePath) && canUploadAnswer && audioFilePath == recorder.FilePath;
                     StopRecordButton.IsVisible = false;
                     StopPlayButton.IsVisible = false;
                     CloseButton.IsEnabled = true;
@@ -175,11 +180,6 @@ namespace SalesAcademy.Controls
             {
                 player.Pause();
                 originalAudioFilePath = audioFilePath;
-                this.recorder.AudioInputReceived += (s, args) =>
-                {
-                    audioFilePath = this.recorder.FilePath;
-                    stopTimer();
-                };
                 startRecordingTimer();
                 await this.recorder.StartRecording();
             }
@@ -214,8 +214,10 @@ namespace SalesAcademy.Controls
                 if (Uri.IsWellFormedUriString(audioFilePath, UriKind.Absolute))
                 {
                     var downloader = DependencyService.Get<IDownloader>();
-                    downloader.OnFileDownloaded += (sender, e) =>
+                    EventHandler<DownloadEventArgs> onFileDownloaded = null;
+                    onFileDownloaded = (sender, e) =>
                     {
+                        downloader.OnFileDownloaded -= onFileDownloaded;
                         if (e.FileSaved)
                         {
                             audioFilePath = e.FilePath;
@@ -223,6 +225,7 @@ namespace SalesAcademy.Controls
                             player.Play(audioFilePath);
                         }
                     };
+                    downloader.OnFileDownloaded += onFileDownloaded;
                     downloader.DownloadFile(audioFilePath, "audio");
                 }
                 else
@@ -337,6 +340,10 @@ namespace SalesAcademy.Controls
             if (this.UploadFileCommand != null && this.UploadFileCommand.CanExecute(null))
             {
                 this.UploadFileCommand.Execute(recorder.GetAudioFileStream());
+            }
+            else
+            {
+                showButton(RecorderStatus.Waiting);
             }
         }
     }

@@ -49,7 +49,7 @@ namespace FCMNotifications
             // A new id per message keeps earlier notifications from being replaced; the first gets
             // id 1, and the count restarts whenever the service instance is recreated.
             messageId++;
-            PendingIntent resultPendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, pendingIntendId, resultIntent, PendingIntentFlags.OneShot);
+            PendingIntent resultPendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, pendingIntendId++, resultIntent, PendingIntentFlags.OneShot);
 
             // The channel id must match the channel created in CreateNotificationChannel, or
             // Android 8 and later will not show the notification.
