@@ -100,6 +100,9 @@ namespace SalesAcademy.Controls
             showButton(RecorderStatus.Waiting);
         }
 
+        // Only the recorder's own file can be uploaded: its stream is what Upload sends.
+        bool isNewRecording => recorder.FilePath != null && audioFilePath == recorder.FilePath;
+
         void showButton(RecorderStatus status)
         {
             switch (status)
@@ -110,7 +113,7 @@ namespace SalesAcademy.Controls
                     RecordButton.IsEnabled = canUploadAnswer;
                     PlayButton.IsVisible = true;
                     PlayButton.IsEnabled = !string.IsNullOrEmpty(audioFilePath);
-                    UploadButton.IsEnabled = !Uri.IsWellFormedUriString(audioFilePath, UriKind.Absolute) && !string.IsNullOrEmpty(audioFilePath) && canUploadAnswer && audioFilePath == recorder.FilePath;
+                    UploadButton.IsEnabled = !Uri.IsWellFormedUriString(audioFilePath, UriKind.Absolute) && !string.IsNullOrEmpty(audioFilePath) && canUploadAnswer && isNewRecording;
                     StopRecordButton.IsVisible = false;
                     StopPlayButton.IsVisible = false;
                     CloseButton.IsEnabled = true;
@@ -119,7 +122,7 @@ namespace SalesAcademy.Controls
                     RecordButton.IsVisible = true;
                     RecordButton.IsEnabled = canUploadAnswer;
                     PlayButton.IsVisible = false;
-                    UploadButton.IsEnabled = canUploadAnswer && recorder.FilePath != null && audioFilePath == recorder.FilePath;
+                    UploadButton.IsEnabled = canUploadAnswer && isNewRecording;
                     StopRecordButton.IsVisible = false;
                     StopPlayButton.IsVisible = true;
                     CloseButton.IsEnabled = true;
@@ -150,7 +153,7 @@ namespace SalesAcademy.Controls
                     RecordButton.IsEnabled = canUploadAnswer;
                     PlayButton.IsVisible = true;
                     PlayButton.IsEnabled = !string.IsNullOrEmpty(audioFilePath);
-                    UploadButton.IsEnabled = !string.IsNullOrEmpty(audioFilePath) && canUploadAnswer && audioFilePath == recorder.FilePath;
+                    UploadButton.IsEnabled = !string.IsNullOrEmpty(audioFilePath) && canUploadAnswer && isNewRecording;
                     StopRecordButton.IsVisible = false;
                     StopPlayButton.IsVisible = false;
                     CloseButton.IsEnabled = true;
