@@ -24,8 +24,7 @@ namespace SalesAcademy
             if (result == ExistenceCheckResult.FileExists)
             {
                 IFile file = await folder.GetFileAsync(id);
-                var stream = await file.OpenAsync(PCLStorage.FileAccess.Read);
-                return stream;
+                return await file.OpenAsync(PCLStorage.FileAccess.Read);
             }
 
             return null;

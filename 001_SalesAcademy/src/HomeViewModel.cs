@@ -18,8 +18,8 @@ namespace SalesAcademy
 
             HtmlString = "";
 
-            StartToPlayButtonBackgroundColor = (Color) Settings.SalesCourse.ThemeConfiguration.GetPrimaryColor();
-            HeaderBackgroundColor = (Color) Settings.SalesCourse.ThemeConfiguration.GetHomeHeaderBackgroundColor();
+            StartToPlayButtonBackgroundColor = Settings.SalesCourse.ThemeConfiguration.GetPrimaryColor();
+            HeaderBackgroundColor = Settings.SalesCourse.ThemeConfiguration.GetHomeHeaderBackgroundColor();
 
             StartToPlayCommand = new Command(() => StartToPlay());
         }

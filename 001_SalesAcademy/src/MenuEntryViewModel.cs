@@ -47,8 +47,8 @@ namespace SalesAcademy
                 return "ic_arrow_hover";
             }
         }
-        public Color TextColor => (Color)(_isSelected ? Settings.SalesCourse.ThemeConfiguration.GetMenuItemSelectedTextColor() : Settings.SalesCourse.ThemeConfiguration.GetMenuItemTextColor());
-        public Color MenuItemBackgroundColor => (Color)(_isSelected ? Settings.SalesCourse.ThemeConfiguration.GetMenuItemSelectedBackgroundColor() : Settings.SalesCourse.ThemeConfiguration.GetMenuItemBackgroundColor());
+        public Color TextColor => _isSelected ? Settings.SalesCourse.ThemeConfiguration.GetMenuItemSelectedTextColor() : Settings.SalesCourse.ThemeConfiguration.GetMenuItemTextColor();
+        public Color MenuItemBackgroundColor => _isSelected ? Settings.SalesCourse.ThemeConfiguration.GetMenuItemSelectedBackgroundColor() : Settings.SalesCourse.ThemeConfiguration.GetMenuItemBackgroundColor();
         public string Text { get { return _item.Text; } }
 
         void ExecuteSelectCommand()

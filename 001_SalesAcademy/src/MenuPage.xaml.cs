@@ -100,17 +100,17 @@ namespace SalesAcademy
                         AccordionView accordionView = new AccordionView() { KeepOnlyOneItemOpen = false, Spacing = 0 };
                         var accordionitem = new AccordionItemView()
                         {
-                            ActiveLeftImage = (FileImageSource) Settings.MenuEntries[i].IconOn,
+                            ActiveLeftImage = Settings.MenuEntries[i].IconOn,
                             ActiveRightImage = "ic_arrow_top_hover",
-                            LeftImage = (FileImageSource) Settings.MenuEntries[i].IconOff,
+                            LeftImage = Settings.MenuEntries[i].IconOff,
                             RightImage =  "ic_arrow_bottom",
                             TextPosition = Xamarin.CustomControls.TextPosition.Left,
                             BorderColor = Color.Transparent,
                             ActiveBorderColor = Color.Transparent,
-                            ActiveTextColor = (Color) Settings.SalesCourse.ThemeConfiguration.GetMenuItemSelectedTextColor(),
-                            TextColor = (Color) Settings.SalesCourse.ThemeConfiguration.GetMenuItemTextColor(),
-                            ButtonBackgroundColor = (Color) Settings.SalesCourse.ThemeConfiguration.GetMenuItemBackgroundColor(),
-                            ButtonActiveBackgroundColor = (Color) Settings.SalesCourse.ThemeConfiguration.GetMenuItemSelectedBackgroundColor(),
+                            ActiveTextColor = Settings.SalesCourse.ThemeConfiguration.GetMenuItemSelectedTextColor(),
+                            TextColor = Settings.SalesCourse.ThemeConfiguration.GetMenuItemTextColor(),
+                            ButtonBackgroundColor = Settings.SalesCourse.ThemeConfiguration.GetMenuItemBackgroundColor(),
+                            ButtonActiveBackgroundColor = Settings.SalesCourse.ThemeConfiguration.GetMenuItemSelectedBackgroundColor(),
                             Text = Settings.MenuEntries[i].Text,
                             FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["Font-Regular"]
                         };
@@ -156,7 +156,7 @@ namespace SalesAcademy
                 {
                     (Application.Current as App).MenuEntries[0].IsSelected = true;
                     MessagingCenter.Send(MessageBroadcaster.Instance, "message_menuselected",
-                        (Application.Current as App).MenuEntries[0] as MenuEntryViewModel);
+                        (Application.Current as App).MenuEntries[0]);
                 }
                 IsBusy = false;
             }

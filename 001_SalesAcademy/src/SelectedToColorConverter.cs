@@ -10,7 +10,7 @@ namespace SalesAcademy
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             if (value is bool && (bool)value)
-                return (Color)Application.Current.Resources[$"Primary"];
+                return (Color)Application.Current.Resources["Primary"];
 
             if (parameter != null && (string)parameter == "background")
                 return Color.Transparent;

@@ -59,7 +59,7 @@ namespace SalesAcademy
                 {
                     FontSize = 15,
                     FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["Font-Regular"],
-                    Text = $"{new System.DateTime(Settings.LastUpdated).ToString("g")}"
+                    Text = new System.DateTime(Settings.LastUpdated).ToString("g")
                 });
                 return formatted;
             }
@@ -70,8 +70,7 @@ namespace SalesAcademy
 
         public async Task<bool> TryLoginAsync()
         {
-            SalesUser user = null;
-            user = await SalesAcademyService.GetUserInformation();
+            SalesUser user = await SalesAcademyService.GetUserInformation();
             if (user == null)
                 return false;
             Settings.UserProfile = user;

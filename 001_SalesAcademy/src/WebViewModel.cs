@@ -90,14 +90,12 @@ namespace SalesAcademy
             // Carico il file sul server
             byte[] data = readFully(file);
 
-            var resourceFile = await this.salesAcademyService.UploadAudioAnswer (data);
+            var audioFile = await this.salesAcademyService.UploadAudioAnswer (data);
 
-            if (resourceFile != null)
+            if (audioFile != null)
             {
-                if (!resourceFile.Errore)
+                if (!audioFile.Errore)
                 {
-                    var audioFile = (SalesAudioFile)resourceFile;
-
                     MessagingCenter.Send<MessageBroadcaster, Message>(MessageBroadcaster.Instance, "audiofileuploaded", new Message
                     {
                         Data = audioFile
@@ -108,9 +106,7 @@ namespace SalesAcademy
                 }
                 else
                 {
-                    var errore = (SalesAudioFile)resourceFile;
-
-                    MessagingCenter.Send<MessageBroadcaster, string>(MessageBroadcaster.Instance, "error", errore.MessaggioErrore);
+                    MessagingCenter.Send<MessageBroadcaster, string>(MessageBroadcaster.Instance, "error", audioFile.MessaggioErrore);
                 }
             }
         }
@@ -120,14 +116,12 @@ namespace SalesAcademy
             // Carico il file sul server
             byte[] data = readFully(file);
 
-            var resourceFile = await this.salesAcademyService.UploadVideoAnswer(data);
+            var videoFile = await this.salesAcademyService.UploadVideoAnswer(data);
 
-            if (resourceFile != null)
+            if (videoFile != null)
             {
-                if (!resourceFile.Errore)
+                if (!videoFile.Errore)
                 {
-                    var videoFile = (SalesVideoFile)resourceFile;
-
                     MessagingCenter.Send<MessageBroadcaster, Message>(MessageBroadcaster.Instance, "videofileuploaded", new Message
                     {
                         Data = videoFile
@@ -138,9 +132,7 @@ namespace SalesAcademy
                 }
                 else
                 {
-                    var errore = (SalesVideoFile)resourceFile;
-
-                    MessagingCenter.Send<MessageBroadcaster, string>(MessageBroadcaster.Instance, "error", errore.MessaggioErrore.ToString());
+                    MessagingCenter.Send<MessageBroadcaster, string>(MessageBroadcaster.Instance, "error", videoFile.MessaggioErrore.ToString());
                 }
             }
         }

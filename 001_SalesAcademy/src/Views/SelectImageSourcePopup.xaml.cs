@@ -45,11 +45,7 @@ namespace SalesAcademy.Views
 
             if (file != null)
             {
-                var source = ImageSource.FromStream(() =>
-                {
-                    var stream = file.GetStreamWithImageRotatedForExternalStorage();
-                    return stream;
-                });
+                var source = ImageSource.FromStream(() => file.GetStreamWithImageRotatedForExternalStorage());
 
                 if (source != null)
                 {
@@ -77,11 +73,7 @@ namespace SalesAcademy.Views
 
             if (file != null)
             {
-                var source = ImageSource.FromStream(() =>
-                {
-                    var stream = file.GetStreamWithImageRotatedForExternalStorage();
-                    return stream;
-                });
+                var source = ImageSource.FromStream(() => file.GetStreamWithImageRotatedForExternalStorage());
 
                 if (source != null)
                 {

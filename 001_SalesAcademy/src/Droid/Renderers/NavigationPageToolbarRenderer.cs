@@ -36,9 +36,6 @@ namespace SalesAcademy.Droid.Renderers
 
         private void Toolbar_ChildViewAdded(object sender, Android.Views.ViewGroup.ChildViewAddedEventArgs e)
         {
-
-            var type = e.Child.GetType();
-
             // The first AppCompatTextView added is treated as the title.
             if (e.Child.GetType() == typeof(AndroidX.AppCompat.Widget.AppCompatTextView))
             {
