@@ -102,8 +102,7 @@ namespace SalesAcademy
 
         public static void LoadMainPage()
         {
-            var app = Current;
-            app.MainPage = new RootPage
+            Current.MainPage = new RootPage
             {
                 Master = new MenuPage
                 {
@@ -172,19 +171,19 @@ namespace SalesAcademy
 
             try
             {
-                byte[] old_bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(Settings.SalesCourse));
+                byte[] oldBytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(Settings.SalesCourse));
 
                 await SalesAcademyService.UpdateUserAndCourseInformations();
 
-                byte[] new_bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(Settings.SalesCourse));
+                byte[] newBytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(Settings.SalesCourse));
 
                 bool update = false;
 
                 await Task.Run(() =>
                 {
-                    string s1 = BitConverter.ToString(sha1.ComputeHash(old_bytes, 0, old_bytes.Length)).Replace("-", "");
-                    string s2 = BitConverter.ToString(sha1.ComputeHash(new_bytes, 0, new_bytes.Length)).Replace("-", "");
-                    update = !(s1 == s2);
+                    string oldHash = BitConverter.ToString(sha1.ComputeHash(oldBytes, 0, oldBytes.Length)).Replace("-", "");
+                    string newHash = BitConverter.ToString(sha1.ComputeHash(newBytes, 0, newBytes.Length)).Replace("-", "");
+                    update = !(oldHash == newHash);
                 });
 
                 if (update)

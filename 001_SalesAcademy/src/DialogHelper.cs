@@ -11,7 +11,7 @@ namespace SalesAcademy
     {
         public static async Task<bool> ShowAsync(string message, string title, string oktitle, INavigation navigation)
         {
-            var tsc = new TaskCompletionSource<bool>();
+            var tcs = new TaskCompletionSource<bool>();
             var customAlert = new CustomAlert
             {
                 Message = message,
@@ -20,23 +20,23 @@ namespace SalesAcademy
                 OkCommand = new Command(async () =>
                 {
                     await navigation.PopPopupAsync();
-                    tsc.TrySetResult(true);
+                    tcs.TrySetResult(true);
                 }),
                 CancelCommand = new Command(async () =>
                 {
                     await navigation.PopPopupAsync();
-                    tsc.TrySetResult(false);
+                    tcs.TrySetResult(false);
                 })
             };
 
             await navigation.PushPopupAsync(customAlert);
 
-            return await tsc.Task;
+            return await tcs.Task;
         }
 
         public static async Task<bool> ShowAsync(string message, string title, string oktitle, string canceltitle, INavigation navigation)
         {
-            var tsc = new TaskCompletionSource<bool>();
+            var tcs = new TaskCompletionSource<bool>();
             var customAlert = new CustomAlert
             {
                 Message = message,
@@ -46,18 +46,18 @@ namespace SalesAcademy
                 OkCommand = new Command(async () =>
                 {
                     await navigation.PopPopupAsync();
-                    tsc.TrySetResult(true);
+                    tcs.TrySetResult(true);
                 }),
                 CancelCommand = new Command(async () =>
                 {
                     await navigation.PopPopupAsync();
-                    tsc.TrySetResult(false);
+                    tcs.TrySetResult(false);
                 })
             };
 
             await navigation.PushPopupAsync(customAlert);
 
-            return await tsc.Task;
+            return await tcs.Task;
         }
 
         public static async Task<bool> ShowAsync(string message, string title, INavigation navigation)
@@ -67,7 +67,7 @@ namespace SalesAcademy
 
         public static async Task<bool> AlertAsync(string message, string title, INavigation navigation)
         {
-            var tsc = new TaskCompletionSource<bool>();
+            var tcs = new TaskCompletionSource<bool>();
             var customAlert = new CustomAlert
             {
                 Message = message,
@@ -75,21 +75,21 @@ namespace SalesAcademy
                 OkCommand = new Command(async () =>
                 {
                     await navigation.PopPopupAsync();
-                    tsc.TrySetResult(true);
+                    tcs.TrySetResult(true);
                 }),
                 ShowCancel = false
             };
 
             await navigation.PushPopupAsync(customAlert);
 
-            return await tsc.Task;
+            return await tcs.Task;
         }
 
         public static async Task<Tuple<bool, string>> InputAsync(string title, INavigation navigation, string text = null)
         {
             var editor = new Editor { Text = text, MaxLength = 10 };
 
-            var tsc = new TaskCompletionSource<Tuple<bool, string>>();
+            var tcs = new TaskCompletionSource<Tuple<bool, string>>();
             var customAlert = new CustomAlert
             {
                 Title = title,
@@ -97,19 +97,19 @@ namespace SalesAcademy
                 CancelCommand = new Command(async () =>
                 {
                     await navigation.PopPopupAsync();
-                    tsc.TrySetResult(new Tuple<bool, string>(false, editor.Text));
+                    tcs.TrySetResult(new Tuple<bool, string>(false, editor.Text));
                 }),
                 OkCommand = new Command(async () =>
                 {
                     await navigation.PopPopupAsync();
-                    tsc.TrySetResult(new Tuple<bool, string>(true, editor.Text));
+                    tcs.TrySetResult(new Tuple<bool, string>(true, editor.Text));
                 }),
                 OkTitle = "Salva",
             };
 
             await navigation.PushPopupAsync(customAlert);
 
-            return await tsc.Task;
+            return await tcs.Task;
         }
     }
 }

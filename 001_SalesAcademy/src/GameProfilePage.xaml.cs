@@ -95,11 +95,11 @@ namespace SalesAcademy
                 {
                     var image = new Image()
                     {
-                        Source = defaultAvatarImageData != null ? (ImageSource)ImageSource.FromStream(() => new MemoryStream(defaultAvatarImageData)) : null,
+                        Source = defaultAvatarImageData != null ? ImageSource.FromStream(() => new MemoryStream(defaultAvatarImageData)) : null,
                         BindingContext = userAvatar
                     };
 
-                    var avatarClickTapedGestureRecognizer = new TapGestureRecognizer
+                    var avatarTapGestureRecognizer = new TapGestureRecognizer
                     {
                         NumberOfTapsRequired = 1,
                         Command = new Command(OnAvatarClick),
@@ -117,13 +117,13 @@ namespace SalesAcademy
                         WidthRequest = 75,
                     };
 
-                    avatarClickTapedGestureRecognizer.CommandParameter = new AvatarClickDTO(frame, userAvatar);
+                    avatarTapGestureRecognizer.CommandParameter = new AvatarClickDTO(frame, userAvatar);
 
                     if (isSelectedAvatar)
                         _vm.SelectedFrame = frame;
 
                     avatarAssetContainer.Children.Add(frame);
-                    frame.GestureRecognizers.Add(avatarClickTapedGestureRecognizer);
+                    frame.GestureRecognizers.Add(avatarTapGestureRecognizer);
                 });
             }
 

@@ -55,10 +55,10 @@ namespace SalesAcademy
 
                         await Task.Run(() =>
                         {
-                            using (var stream1 = new MemoryStream())
+                            using (var memoryStream = new MemoryStream())
                             {
-                                stream.CopyTo(stream1);
-                                byte[] byteArray = stream1.ToArray();
+                                stream.CopyTo(memoryStream);
+                                byte[] byteArray = memoryStream.ToArray();
                                 Barrel.Current.Add(key: hashCode, data: byteArray, expireIn: TimeSpan.FromDays(365));
                             }
                         });
@@ -66,8 +66,8 @@ namespace SalesAcademy
                     }
                     await Task.Run(() =>
                     {
-                        var response = Barrel.Current.Get<byte[]>(hashCode);
-                        stream = new MemoryStream(response);
+                        var document = Barrel.Current.Get<byte[]>(hashCode);
+                        stream = new MemoryStream(document);
                     });
                     pdfViewerControl.LoadDocument(stream);
                     _isDocumentLoaded = true;

@@ -167,8 +167,8 @@ namespace SalesAcademy
                 }
                 else if (NewImage is StreamImageSource)
                 {
-                    CancellationTokenSource cancellationToken = new CancellationTokenSource();
-                    using (Stream stream = await (NewImage as StreamImageSource).Stream(cancellationToken.Token))
+                    CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
+                    using (Stream stream = await (NewImage as StreamImageSource).Stream(cancellationTokenSource.Token))
                     {
                         byte[] content = new byte[stream.Length];
                         await stream.ReadExactlyAsync(content, 0, (int)stream.Length);

@@ -55,17 +55,17 @@ namespace SalesAcademy
         }
 
 
-        private HttpClient _wc;
-        private HttpClient _images;
+        private HttpClient _apiClient;
+        private HttpClient _imagesClient;
 
         public SalesAcademyService()
         {
             _serializer = new JsonSerializer();
             cacher = Xamarin.Forms.DependencyService.Get<ICacheProvider>(DependencyFetchTarget.GlobalInstance);
 
-            Uri host_uri = new Uri(_apiServer, UriKind.Absolute);
-            _wc = new HttpClient { BaseAddress = host_uri };
-            _images = new HttpClient();
+            Uri hostUri = new Uri(_apiServer, UriKind.Absolute);
+            _apiClient = new HttpClient { BaseAddress = hostUri };
+            _imagesClient = new HttpClient();
         }
 
         private JsonSerializer _serializer;
@@ -102,11 +102,11 @@ namespace SalesAcademy
         {
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
-                var response = await _wc.PostAsync("/api/frontendusers/information", null);
+                var response = await _apiClient.PostAsync("/api/frontendusers/information", null);
 
                 response.EnsureSuccessStatusCode();
 
@@ -114,8 +114,7 @@ namespace SalesAcademy
                 using (StreamReader readStream = new StreamReader(stream))
                 using (JsonTextReader reader = new JsonTextReader(readStream))
                 {
-                    SalesUser salesUser = _serializer.Deserialize<SalesUser>(reader);
-                    return salesUser;
+                    return _serializer.Deserialize<SalesUser>(reader);
                 }
             }
             catch (Exception ex)
@@ -139,11 +138,11 @@ namespace SalesAcademy
         {
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
-                var response = await _wc.PostAsync("/api/courses/configuration/" + _courseKey, null);
+                var response = await _apiClient.PostAsync("/api/courses/configuration/" + _courseKey, null);
 
                 response.EnsureSuccessStatusCode();
 
@@ -151,8 +150,7 @@ namespace SalesAcademy
                 using (StreamReader readStream = new StreamReader(stream))
                 using (JsonTextReader reader = new JsonTextReader(readStream))
                 {
-                    SalesCourseConfiguration salesCourseConfiguration = _serializer.Deserialize<SalesCourseConfiguration>(reader);
-                    return salesCourseConfiguration;
+                    return _serializer.Deserialize<SalesCourseConfiguration>(reader);
                 }
             }
             catch (Exception ex)
@@ -189,10 +187,10 @@ namespace SalesAcademy
 
         private async Task<SalesCourse> FetchSalesCourseInformation()
         {
-            _wc.DefaultRequestHeaders.Clear();
-            _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
-            var response = await _wc.PostAsync("/api/courses/information/" + _courseKey, null);
+            _apiClient.DefaultRequestHeaders.Clear();
+            _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+            var response = await _apiClient.PostAsync("/api/courses/information/" + _courseKey, null);
 
             response.EnsureSuccessStatusCode();
 
@@ -200,9 +198,7 @@ namespace SalesAcademy
             using (StreamReader readStream = new StreamReader(stream))
             using (JsonTextReader reader = new JsonTextReader(readStream))
             {
-                var salesCourse = _serializer.Deserialize<SalesCourse>(reader);
-
-                return salesCourse;
+                return _serializer.Deserialize<SalesCourse>(reader);
             }
         }
 
@@ -213,10 +209,10 @@ namespace SalesAcademy
             SalesUser salesUser = await this.GetUserInformation();
 
             Guid id = Guid.Empty;
-            string id_tmp = salesUser.UserID.ToString();
+            string userIdText = salesUser.UserID.ToString();
             try
             {
-                id = Guid.Parse(id_tmp);
+                id = Guid.Parse(userIdText);
             }
             catch (Exception e)
             {
@@ -226,16 +222,16 @@ namespace SalesAcademy
 
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));                
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));                
 
-                _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+                _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
                 var dataPost = new { userId = id, courseKey = courseKey, FCM = FCM };
 
                 var json = JsonConvert.SerializeObject(dataPost);
 
-                var response = await _wc.PostAsync("/api/frontendusers/upsertDeviceToken", new StringContent(json, Encoding.UTF8, "application/json"));
+                var response = await _apiClient.PostAsync("/api/frontendusers/upsertDeviceToken", new StringContent(json, Encoding.UTF8, "application/json"));
 
                 response.EnsureSuccessStatusCode();
 
@@ -254,10 +250,10 @@ namespace SalesAcademy
             SalesUser salesUser = await this.GetUserInformation();
 
             Guid id = Guid.Empty;
-            string id_tmp = salesUser.UserID.ToString();
+            string userIdText = salesUser.UserID.ToString();
             try
             {
-                id = Guid.Parse(id_tmp);
+                id = Guid.Parse(userIdText);
             }
             catch (Exception e)
             {
@@ -267,16 +263,16 @@ namespace SalesAcademy
 
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+                _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
                 var dataPost = new { userId = id, courseKey = courseKey, FCM = FCM };
 
                 var json = JsonConvert.SerializeObject(dataPost);
 
-                var response = await _wc.PostAsync("/api/frontendusers/deleteDeviceToken", new StringContent(json, Encoding.UTF8, "application/json"));
+                var response = await _apiClient.PostAsync("/api/frontendusers/deleteDeviceToken", new StringContent(json, Encoding.UTF8, "application/json"));
 
                 response.EnsureSuccessStatusCode();
 
@@ -312,21 +308,19 @@ namespace SalesAcademy
         {
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
                 string separator = !string.IsNullOrEmpty(pathSubFolder) ? "/" : "";
                 string url = (courseAssetsUrl + separator + pathSubFolder ?? "");
-                var response = await _wc.GetAsync(url + "/app/courseThemeConfiguration.json");
+                var response = await _apiClient.GetAsync(url + "/app/courseThemeConfiguration.json");
                 response.EnsureSuccessStatusCode();
 
                 using (var stream = await response.Content.ReadAsStreamAsync())
                 using (StreamReader readStream = new StreamReader(stream))
                 using (JsonTextReader reader = new JsonTextReader(readStream))
                 {
-                    var salesCourseThemeConfiguration = _serializer.Deserialize<SalesCourseThemeConfiguration>(reader);
-
-                    return salesCourseThemeConfiguration;
+                    return _serializer.Deserialize<SalesCourseThemeConfiguration>(reader);
                 }
             }
             catch (Exception originalException)
@@ -339,8 +333,8 @@ namespace SalesAcademy
         {
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
                 var data = new
                 {
@@ -354,16 +348,11 @@ namespace SalesAcademy
                 };
                 var json = JsonConvert.SerializeObject(data);
 
-                var response = await _wc.PostAsync("/auth/login", new StringContent(json, Encoding.UTF8, "application/json"));
+                var response = await _apiClient.PostAsync("/auth/login", new StringContent(json, Encoding.UTF8, "application/json"));
 
                 response.EnsureSuccessStatusCode();
 
-                var result = await response.Content.ReadAsStringAsync();
-
-                var authResult = JsonConvert.DeserializeObject<AuthResult>(result);
-
-
-                return authResult;
+                return JsonConvert.DeserializeObject<AuthResult>(await response.Content.ReadAsStringAsync());
             }
             catch (Exception ex)
             {
@@ -413,7 +402,7 @@ namespace SalesAcademy
                 string themeUrl = courseAssetsUrl + separator + pathSubFolder ?? "";
 
                 var file = themeUrl + "/app/" + filename;
-                HttpResponseMessage response = await _images.GetAsync(file)
+                HttpResponseMessage response = await _imagesClient.GetAsync(file)
                     .ConfigureAwait(continueOnCapturedContext: false);
 
                 response.EnsureSuccessStatusCode();
@@ -509,19 +498,19 @@ namespace SalesAcademy
                         return false;
                     }
 
-                    // Caching protrait path icons
-                    bool resultProtraitActive = await CacheImage("timeline/port_" + sessionTryAssetCode + "_active@3x.png", "port_" + sessionTryAssetCode + "_active.png");
-                    if (!resultProtraitActive)
+                    // Caching portrait path icons
+                    bool resultPortraitActive = await CacheImage("timeline/port_" + sessionTryAssetCode + "_active@3x.png", "port_" + sessionTryAssetCode + "_active.png");
+                    if (!resultPortraitActive)
                     {
                         return false;
                     }
-                    bool resultProtraitPlayed = await CacheImage("timeline/port_" + sessionTryAssetCode + "_played@3x.png", "port_" + sessionTryAssetCode + "_played.png");
-                    if (!resultProtraitPlayed)
+                    bool resultPortraitPlayed = await CacheImage("timeline/port_" + sessionTryAssetCode + "_played@3x.png", "port_" + sessionTryAssetCode + "_played.png");
+                    if (!resultPortraitPlayed)
                     {
                         return false;
                     }
-                    bool resultProtraitLocked = await CacheImage("timeline/port_" + sessionTryAssetCode + "_locked@3x.png", "port_" + sessionTryAssetCode + "_locked.png");
-                    if (!resultProtraitLocked)
+                    bool resultPortraitLocked = await CacheImage("timeline/port_" + sessionTryAssetCode + "_locked@3x.png", "port_" + sessionTryAssetCode + "_locked.png");
+                    if (!resultPortraitLocked)
                     {
                         return false;
                     }
@@ -553,19 +542,19 @@ namespace SalesAcademy
                 return false;
             }
 
-            // Caching protrait background icons
-            bool resultProtraitActive = await CacheImage(folderPath + "/port_" + remoteAssetFixedDefaultName + "_active@3x.png", "port_" + localAssetFixedDefaultName + "_active.png");
-            if (!resultProtraitActive)
+            // Caching portrait background icons
+            bool resultPortraitActive = await CacheImage(folderPath + "/port_" + remoteAssetFixedDefaultName + "_active@3x.png", "port_" + localAssetFixedDefaultName + "_active.png");
+            if (!resultPortraitActive)
             {
                 return false;
             }
-            bool resultProtraitPlayed = await CacheImage(folderPath + "/port_" + remoteAssetFixedDefaultName + "_played@3x.png", "port_" + localAssetFixedDefaultName + "_played.png");
-            if (!resultProtraitPlayed)
+            bool resultPortraitPlayed = await CacheImage(folderPath + "/port_" + remoteAssetFixedDefaultName + "_played@3x.png", "port_" + localAssetFixedDefaultName + "_played.png");
+            if (!resultPortraitPlayed)
             {
                 return false;
             }
-            bool resultProtraitLocked = await CacheImage(folderPath + "/port_" + remoteAssetFixedDefaultName + "_locked@3x.png", "port_" + localAssetFixedDefaultName + "_locked.png");
-            if (!resultProtraitLocked)
+            bool resultPortraitLocked = await CacheImage(folderPath + "/port_" + remoteAssetFixedDefaultName + "_locked@3x.png", "port_" + localAssetFixedDefaultName + "_locked.png");
+            if (!resultPortraitLocked)
             {
                 return false;
             }
@@ -588,17 +577,16 @@ namespace SalesAcademy
 
         public async Task<bool> CacheAvatarImage(UserAvatar userAvatar)
         {
-            bool imageResult = await CacheImage("user_avatar/ic_avatar_foto_" + userAvatar.AvatarId + ".png", UserAvatarAssetPrefix + userAvatar.AvatarId + ".png");
-            return imageResult;
+            return await CacheImage("user_avatar/ic_avatar_foto_" + userAvatar.AvatarId + ".png", UserAvatarAssetPrefix + userAvatar.AvatarId + ".png");
         }
 
         public async Task<Boolean> UploadPictureProfile(byte[] imageData)
         {
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
                 string dataStringBase64 = Convert.ToBase64String(imageData);
 
@@ -606,7 +594,7 @@ namespace SalesAcademy
 
                 var json = JsonConvert.SerializeObject(dataPost);
 
-                var response = await _wc.PostAsync("/api/frontendusers/picture", new StringContent(json, Encoding.UTF8, "application/json"));
+                var response = await _apiClient.PostAsync("/api/frontendusers/picture", new StringContent(json, Encoding.UTF8, "application/json"));
 
                 response.EnsureSuccessStatusCode();
 
@@ -622,14 +610,14 @@ namespace SalesAcademy
         {
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
                 var multiPartForm = new MultipartFormDataContent();
 
                 multiPartForm.Add(new ByteArrayContent(fileData, 0, fileData.Length), "uploadAttachment", "audio.wav");
 
-               var response = await _wc.PostAsync("/api/sessiontries/uploadfile/" + _courseKey, multiPartForm);
+               var response = await _apiClient.PostAsync("/api/sessiontries/uploadfile/" + _courseKey, multiPartForm);
 
                 response.EnsureSuccessStatusCode();
 
@@ -646,15 +634,15 @@ namespace SalesAcademy
         {
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
                 var multiPartForm = new MultipartFormDataContent();
 
                 multiPartForm.Add(new ByteArrayContent(fileData, 0, fileData.Length), "uploadAttachment", "video.mp4");
 
-                var response = await _wc.PostAsync("/api/sessiontries/uploadfile/" + _courseKey, multiPartForm);
+                var response = await _apiClient.PostAsync("/api/sessiontries/uploadfile/" + _courseKey, multiPartForm);
 
                 response.EnsureSuccessStatusCode();
 
@@ -671,23 +659,19 @@ namespace SalesAcademy
         {
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
-                var response = await _wc.PostAsync("/api/frontendusers/avatars", null);
+                var response = await _apiClient.PostAsync("/api/frontendusers/avatars", null);
 
                 response.EnsureSuccessStatusCode();
-
-                List<UserAvatar> userAvatars = new List<UserAvatar>();
 
                 using (var stream = await response.Content.ReadAsStreamAsync())
                 using (StreamReader readStream = new StreamReader(stream))
                 using (JsonTextReader reader = new JsonTextReader(readStream))
                 {
-                    userAvatars = _serializer.Deserialize<List<UserAvatar>>(reader);
-
-                    return userAvatars;
+                    return _serializer.Deserialize<List<UserAvatar>>(reader);
                 }
             }
             catch (Exception ex)
@@ -701,15 +685,15 @@ namespace SalesAcademy
         {
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
                 var dataPost = new { nickname = nickname };
 
                 var json = JsonConvert.SerializeObject(dataPost);
 
-                var response = await _wc.PostAsync("/api/frontendusers/nickname", new StringContent(json, Encoding.UTF8, "application/json"));
+                var response = await _apiClient.PostAsync("/api/frontendusers/nickname", new StringContent(json, Encoding.UTF8, "application/json"));
 
                 await ValidateResponseErrorMessages(response);
             }
@@ -725,15 +709,15 @@ namespace SalesAcademy
         {
             try
             {
-                _wc.DefaultRequestHeaders.Clear();
-                _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+                _apiClient.DefaultRequestHeaders.Clear();
+                _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
                 var dataPost = new { avatarId = avatarId };
 
                 var json = JsonConvert.SerializeObject(dataPost);
 
-                var response = await _wc.PostAsync("/api/frontendusers/avatar", new StringContent(json, Encoding.UTF8, "application/json"));
+                var response = await _apiClient.PostAsync("/api/frontendusers/avatar", new StringContent(json, Encoding.UTF8, "application/json"));
 
                 await ValidateResponseErrorMessages(response);
             }
@@ -764,12 +748,12 @@ namespace SalesAcademy
 
         public async Task<List<MenuEntry>> FetchNavigationMenuEntries()
         {
-            _wc.DefaultRequestHeaders.Clear();
-            _wc.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            _apiClient.DefaultRequestHeaders.Clear();
+            _apiClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-            _wc.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
+            _apiClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.AuthResult.AccessToken);
 
-            var response = await _wc.PostAsync("/api/courses/navigation/" + _courseKey, null);
+            var response = await _apiClient.PostAsync("/api/courses/navigation/" + _courseKey, null);
 
             response.EnsureSuccessStatusCode();
 

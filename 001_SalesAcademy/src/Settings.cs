@@ -28,7 +28,7 @@ namespace SalesAcademy
         private const string FrontendUrlKey = "frontendurl";
 
         private static SalesCourse _salesCourse;
-        private static SalesUser _userData;
+        private static SalesUser _userProfile;
         private static AuthResult _authResult;
         private static List<MenuEntry> _navigationDrawerEntries;
 
@@ -67,18 +67,18 @@ namespace SalesAcademy
         {
             get
             {
-                if (_userData != null) return _userData;
+                if (_userProfile != null) return _userProfile;
 
                 var value = AppSettings.GetValueOrDefault(UserProfileIdKey, string.Empty);
                 if (!string.IsNullOrEmpty(value))
                 {
-                    _userData = JsonConvert.DeserializeObject<SalesUser>(value);
+                    _userProfile = JsonConvert.DeserializeObject<SalesUser>(value);
                 }
-                return _userData;
+                return _userProfile;
             }
             set
             {
-                _userData = value;
+                _userProfile = value;
                 AppSettings.AddOrUpdateValue(UserProfileIdKey, JsonConvert.SerializeObject(value));
             }
         }

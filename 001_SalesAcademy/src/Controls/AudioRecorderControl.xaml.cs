@@ -18,7 +18,7 @@ namespace SalesAcademy.Controls
         private bool canUploadAnswer;
         private IMediaManager mediaManager;
         private Timer timer;
-        private const int MAX_AUDIO_LENGHT_IN_SECONDS = 300;
+        private const int MAX_AUDIO_LENGTH_IN_SECONDS = 300;
 
         #endregion
 
@@ -84,7 +84,7 @@ namespace SalesAcademy.Controls
             {
                 StopRecordingOnSilence = false,
                 StopRecordingAfterTimeout = true,
-                TotalAudioTimeout = new TimeSpan(0, 0, MAX_AUDIO_LENGHT_IN_SECONDS)
+                TotalAudioTimeout = new TimeSpan(0, 0, MAX_AUDIO_LENGTH_IN_SECONDS)
             };
             this.recorder.AudioInputReceived += (s, args) =>
             {

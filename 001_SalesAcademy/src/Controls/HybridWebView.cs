@@ -171,8 +171,8 @@ namespace SalesAcademy.Controls
             // The deserialized Message is sent with MessageBroadcaster.Instance as sender under
             // "uploadfile". Subscribers must use that same sender type and message name to receive
             // it.
-            var dnMessage = jsonSerializer.Deserialize<Message>(message);
-            MessagingCenter.Send(MessageBroadcaster.Instance, "uploadfile", dnMessage);
+            var webMessage = jsonSerializer.Deserialize<Message>(message);
+            MessagingCenter.Send(MessageBroadcaster.Instance, "uploadfile", webMessage);
         }
 
         public void CallJsFunction(string funcName, params object[] parameters)

@@ -22,7 +22,7 @@ namespace FCMNotifications
         NotificationManager notificationManager;
         private bool channelInitialized = false;
         private int messageId = 0;
-        private int pendingIntendId = 0;
+        private int pendingIntentId = 0;
 
         public override void OnNewToken(string token)
         {
@@ -49,7 +49,7 @@ namespace FCMNotifications
             // A new id per message keeps earlier notifications from being replaced; the first gets
             // id 1, and the count restarts whenever the service instance is recreated.
             messageId++;
-            PendingIntent resultPendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, pendingIntendId++, resultIntent, PendingIntentFlags.OneShot);
+            PendingIntent resultPendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, pendingIntentId++, resultIntent, PendingIntentFlags.OneShot);
 
             // The channel id must match the channel created in CreateNotificationChannel, or
             // Android 8 and later will not show the notification.

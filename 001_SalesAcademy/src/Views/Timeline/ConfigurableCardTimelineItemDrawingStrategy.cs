@@ -61,7 +61,7 @@ namespace SalesAcademy.Views.Timeline
 
             container.Children.Add(backgroundImage);
 
-            var guiltStackLayout = new StackLayout
+            var textStackLayout = new StackLayout
             {
                 BackgroundColor = Color.Transparent,
                 Padding = 0,
@@ -80,14 +80,14 @@ namespace SalesAcademy.Views.Timeline
                 FontSize = sessionTitleFontSize,
                 FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["Font-Bold"]
             };
-            guiltStackLayout.Children.Add(sessionTitleLabel);
+            textStackLayout.Children.Add(sessionTitleLabel);
 
             var sessionSubtitle = salesSessionTry.SubTitle;
             // Only a null or empty subtitle skips the row. A whitespace-only subtitle still adds a
             // label, which is empty after trimming.
             if (!string.IsNullOrEmpty(sessionSubtitle))
             {
-                var subtitleColor = (Color)ThemeConfiguration.GetTimelineItemSubtitleColor();
+                var subtitleColor = ThemeConfiguration.GetTimelineItemSubtitleColor();
 
                 var sessionSubtitleLabel = new Label
                 {
@@ -97,12 +97,12 @@ namespace SalesAcademy.Views.Timeline
                     FontSize = (double)Application.Current.Resources["FontSizeExtraSmall"],
                     FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["Font-Light"]
                 };
-                guiltStackLayout.Children.Add(sessionSubtitleLabel);
+                textStackLayout.Children.Add(sessionSubtitleLabel);
             }
 
             // The stack is added after the background, so it shares the grid cell and draws on top
             // of the picture.
-            container.Children.Add(guiltStackLayout);
+            container.Children.Add(textStackLayout);
 
             return container;
         }
@@ -113,27 +113,27 @@ namespace SalesAcademy.Views.Timeline
         /// </summary>
         private Color ColorBySessionTryState(SalesSessionTry salesSessionTry)
         {
-            var clientCourseColor = Color.FromHex("#000000");
+            var sessionTryColor = Color.FromHex("#000000");
 
             switch (salesSessionTry.State)
             {
                 case SalesSessionTryState.ACTIVE:
-                    clientCourseColor = (Color)ThemeConfiguration.GetTimelineActiveSessionColor();
+                    sessionTryColor = ThemeConfiguration.GetTimelineActiveSessionColor();
                     break;
                 case SalesSessionTryState.PLAYED:
-                    clientCourseColor = (Color)ThemeConfiguration.GetTimelinePlayedSessionColor();
+                    sessionTryColor = ThemeConfiguration.GetTimelinePlayedSessionColor();
                     break;
                 case SalesSessionTryState.EVALUATION:
-                    clientCourseColor = (Color)ThemeConfiguration.GetTimelineEvaluationSessionColor();
+                    sessionTryColor = ThemeConfiguration.GetTimelineEvaluationSessionColor();
                     break;
                 case SalesSessionTryState.LOCKED:
-                    clientCourseColor = (Color)ThemeConfiguration.GetTimelineLockedSessionColor();
+                    sessionTryColor = ThemeConfiguration.GetTimelineLockedSessionColor();
                     break;
                 default:
                     break;
             }
 
-            return clientCourseColor;
+            return sessionTryColor;
         }
 
         /// <summary>
