@@ -377,7 +377,7 @@ namespace SalesAcademy
                 bool resultCourseImage = await CacheRemoteImage(_courseKey, filename, localfilename);
                 if (resultCourseImage)
                 {
-                    return result = true;
+                    return true;
                 }
 
                 // second try for only with default root path images folder
