@@ -158,15 +158,14 @@ namespace SalesAcademy
                     MessagingCenter.Send(MessageBroadcaster.Instance, "message_menuselected",
                         (Application.Current as App).MenuEntries[0]);
                 }
-                IsBusy = false;
             }
             catch (Exception ex)
             {
-                IsBusy = false;
                 MessagingCenter.Send(MessageBroadcaster.Instance, "error", ex.Message);
             }
             finally
             {
+                IsBusy = false;
                 semaphoreSlim.Release();
             }
         }
